@@ -1188,4 +1188,10 @@ public class AircraftController : MonoBehaviour {
             GameManager.manager.UpdateLandingGearUI();
         }
     }
+
+    // Indices into Aircraft.AircraftCameras. GameManager shows overview after a crash or a win.
+    public static class CameraType
+    {
+        public const int chase = 0, cockPit = 1, wing = 2, overview = 3;
+    }
 }

@@ -1,0 +1,147 @@
+using System;
+using System.Globalization;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// One typed command a line: it feeds the input the scripts read (time, tilt, touches, keys, axes,
+/// button clicks, sliders, GUI) and prints what a player would see (show, prefs).
+/// </summary>
+public static class Commands {
+
+	public const string Usage = "commands: wait <s> | frame [n] | tilt <x> <y> <z> | touch <x> <y> [began|moved|stationary|ended] | untouch"
+		+ " | key|keydown|keyup <KeyCode> | axis <name> <value> | click <Method> [args] | slider <field> <value>"
+		+ " | gui <text> | type <n> <text> | pause on|off | load <scene> | show | prefs <key>";
+
+	static readonly string[] ShownPrefs = {
+		"LevelProgress", "DifficultyMode", "LastLoadedChapter", "LastLoadedLevel", "AdsEnabled", "RewindCounter",
+		"RewindAdCounter", "PitchSensitivity", "RollSensitivity", "SoundVolume", "Language"
+	};
+
+	static float F (string s) { return float.Parse (s, CultureInfo.InvariantCulture); }
+
+	public static void Execute (string line) {
+		string[] a = line.Trim ().Split ((char[]) null, StringSplitOptions.RemoveEmptyEntries);
+		if (a.Length == 0 || a[0].StartsWith ("#")) return;
+		string rest = a.Length > 1 ? line.Trim ().Substring (a[0].Length).Trim () : "";
+		switch (a.Length > 1 || a[0] == "show" || a[0] == "frame" || a[0] == "untouch" ? a[0] : "") {
+		case "wait": EngineHost.Run (F (a[1])); break;
+		case "frame": for (int n = a.Length > 1 ? int.Parse (a[1]) : 1; n > 0; n--) EngineHost.Frame (); break;
+		case "tilt": Input.acceleration = new Vector3 (F (a[1]), F (a[2]), F (a[3])); break;
+		case "touch":
+			TouchPhase phase = a.Length > 3 ? (TouchPhase) Enum.Parse (typeof (TouchPhase), a[3], true) : TouchPhase.Began;
+			Touch touch = new Touch ();
+			touch.fingerId = 0;
+			touch.position = new Vector2 (F (a[1]), F (a[2]));
+			touch.phase = phase;
+			Input.SetTouches (touch);
+			Input.mousePosition = new Vector3 (F (a[1]), F (a[2]), 0);
+			Input.SetMouseButton (0, phase != TouchPhase.Ended && phase != TouchPhase.Canceled);
+			break;
+		case "untouch": Input.SetTouches (); Input.SetMouseButton (0, false); break;
+		case "key": Input.PressKey (Key (a[1])); EngineHost.Frame (); Input.ReleaseKey (Key (a[1])); EngineHost.Frame (); break;
+		case "keydown": Input.PressKey (Key (a[1])); break;
+		case "keyup": Input.ReleaseKey (Key (a[1])); break;
+		case "axis": Input.SetAxis (a[1], F (a[2])); break;
+		case "click": Click (a); break;
+		case "slider": Slider (a[1], F (a[2])); break;
+		case "gui": GUI.Click (rest); break;
+		case "type": GUI.Type (int.Parse (a[1]), rest.Substring (a[1].Length).Trim ()); break;
+		case "pause": EngineHost.Pause (a[1] == "on"); break;
+		case "load": EngineHost.LoadScene (a[1]); break;
+		case "show": Show (); break;
+		case "prefs": Console.WriteLine (a[1] + " = " + Pref (a[1])); break;
+		default: Console.WriteLine (Usage); break;
+		}
+	}
+
+	static KeyCode Key (string name) { return (KeyCode) Enum.Parse (typeof (KeyCode), name, true); }
+
+	// Calls the named public method of the game's behaviour that has it, as an NGUI button's
+	// notify does. Arguments: strings as typed, numbers parsed, "self" for the behaviour's own
+	// object and a field name for what that field holds; a missing one is null.
+	static void Click (string[] a) {
+		foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour> ()) {
+			foreach (MethodInfo m in b.GetType ().GetMethods (BindingFlags.Public | BindingFlags.Instance)) {
+				ParameterInfo[] ps = m.GetParameters ();
+				if (m.Name != a[1] || m.DeclaringType.Assembly == typeof (MonoBehaviour).Assembly || ps.Length < a.Length - 2) continue;
+				object[] args = new object[ps.Length];
+				for (int i = 0; i < ps.Length; i++) args[i] = Arg (b, ps[i].ParameterType, i + 2 < a.Length ? a[i + 2] : null);
+				Console.WriteLine ("click " + b.GetType ().Name + "." + m.Name);
+				try { m.Invoke (b, args); } catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture (e.InnerException).Throw (); }
+				return;
+			}
+		}
+		Console.WriteLine ("no method " + a[1]);
+	}
+
+	static object Arg (MonoBehaviour b, Type t, string s) {
+		if (s == null) return t.IsValueType ? Activator.CreateInstance (t) : null;
+		if (t == typeof (string)) return s;
+		if (t.IsEnum) return Enum.Parse (t, s, true);
+		if (t.IsPrimitive) return Convert.ChangeType (s, t, CultureInfo.InvariantCulture);
+		object o = s == "self" ? b.gameObject : b.GetType ().GetField (s)?.GetValue (b);
+		if (t == typeof (GameObject) && o is Component c) return c.gameObject;
+		return t.IsInstanceOfType (o) ? o : null;
+	}
+
+	// A menu slider or toggle changes as NGUI's OnValueChange reports it; the game's touch sliders
+	// are put at the value.
+	static void Slider (string field, float value) {
+		if (MainMenuControl.control && typeof (MainMenuControl).GetField (field)?.GetValue (MainMenuControl.control) is UISlider s) {
+			s.value = value;
+			MainMenuControl.control.UpdateSettingsScreen (s);
+		} else if (GameManager.manager && typeof (GameManager).GetField (field)?.GetValue (GameManager.manager) is InputSlider i) {
+			i.SetValueInstant (value);
+		} else {
+			Console.WriteLine ("no slider " + field);
+		}
+	}
+
+	public static string Pref (string key) {
+		if (!PlayerPrefs.HasKey (key)) return "(none)";
+		string s = PlayerPrefs.GetString (key);
+		if (s != "") return s;
+		int i = PlayerPrefs.GetInt (key);
+		float f = PlayerPrefs.GetFloat (key);
+		return i != 0 || f == 0 ? i.ToString () : f.ToString (CultureInfo.InvariantCulture);
+	}
+
+	static string Text (UILabel label) { return label ? label.text : "-"; }
+
+	static void Show () {
+		Console.WriteLine ("scene: " + Application.loadedLevelName);
+		StringBuilder sb = new StringBuilder ("open:");
+		foreach (UIPanel p in UnityEngine.Object.FindObjectsOfType<UIPanel> ())
+			if (p.alpha > 0.5f) sb.Append (" " + p.gameObject.name);
+		Console.WriteLine (sb);
+
+		MainMenuControl menu = MainMenuControl.control;
+		if (menu) {
+			sb = new StringBuilder ("chapter: " + menu.chapterText.text);
+			for (int i = 0; i < menu.chapterIndicators.Length; i++)
+				if (menu.chapterIndicators[i].spriteName == "Airplane Circle 2") {
+					sb.Append (" (" + (i + 1) + "/" + menu.chapters.Length + ")");
+					foreach (LevelButton b in menu.chapters[i].levels)
+						sb.Append (" L" + b.levelNumber + ":" + (b.lockIcon.enabled ? "locked" : "open")
+							+ (b.badgeIcon.enabled ? "," + b.badgeIcon.spriteName : "") + (b.videoAdIcon.enabled ? ",ad" : ""));
+				}
+			sb.Append (" arrows:" + (menu.leftArrow.activeSelf ? "<" : "") + (menu.rightArrow.activeSelf ? ">" : ""));
+			Console.WriteLine (sb);
+		}
+
+		GameManager game = GameManager.manager;
+		if (game) Console.WriteLine ("hud: speed " + Text (game.speedText) + " | altitude " + Text (game.altitudeText) + " | heading "
+			+ Text (game.headingText) + " | notification " + Text (game.notificationText) + " | timer " + Text (game.timerLabel));
+
+		AircraftController craft = AircraftController.controller;
+		if (craft) Console.WriteLine ("aircraft: speed " + craft.speedInKnts.ToString ("0.0", CultureInfo.InvariantCulture) + " kts, altitude "
+			+ craft.altitudeInFts.ToString ("0", CultureInfo.InvariantCulture) + " ft, crashed " + craft.crashed);
+
+		sb = new StringBuilder ("prefs:");
+		foreach (string key in ShownPrefs) sb.Append (" " + key + "=" + Pref (key));
+		Console.WriteLine (sb);
+	}
+}

@@ -1,0 +1,2 @@
+// The axis an InputSlider's knob moves along.
+public enum InputSliderDirection { Vertical, Horizontal }
