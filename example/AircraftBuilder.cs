@@ -114,8 +114,8 @@ public static class AircraftBuilder {
 		Box ("Fuselage", t, Vector3.zero, new Vector3 (1.4f, 1.4f, 8f), water ? "WaterCompatible" : "Untagged");
 		Box ("LeftWingBox", t, new Vector3 (-2.6f, 1f, 0), new Vector3 (5f, 0.3f, 1.6f));
 		Box ("RightWingBox", t, new Vector3 (2.6f, 1f, 0), new Vector3 (5f, 0.3f, 1.6f));
-		Box ("TailplaneBox", t, new Vector3 (0, 0.5f, -4.4f), new Vector3 (3.6f, 0.2f, 1f));
-		Box ("FinBox", t, new Vector3 (0, 1.4f, -4.4f), new Vector3 (0.2f, 1.6f, 1f));
+		Box ("TailplaneBox", t, new Vector3 (0, 1.2f, -4.4f), new Vector3 (3.6f, 0.2f, 1f));
+		Box ("FinBox", t, new Vector3 (0, 1.8f, -4.4f), new Vector3 (0.2f, 1.6f, 1f));
 
 		// Lifting surfaces: main wings 2 degrees up with 5 degrees of dihedral, flaps and ailerons
 		// beside them (all cambered, at the centre of mass); tailplane, elevator, fin and rudder
@@ -130,21 +130,21 @@ public static class AircraftBuilder {
 		ControlSurface rightFlap = Control (c, "RightFlap", new Vector3 (1.5f, 1f, 0), new Vector3 (-2, 0, 0), cambered, 3f, ControlSurface.ControlInput.Flaps, 30f, false);
 		ControlSurface leftAileron = Control (c, "LeftAileron", new Vector3 (-4.5f, 1f, 0), new Vector3 (-2, 0, 0), cambered, 2f, ControlSurface.ControlInput.Roll, 20f, false);
 		ControlSurface rightAileron = Control (c, "RightAileron", new Vector3 (4.5f, 1f, 0), new Vector3 (-2, 0, 0), cambered, 2f, ControlSurface.ControlInput.Roll, 20f, true);
-		ControlSurface elevator = Control (c, "Elevator", new Vector3 (0, 0.5f, -5f), Vector3.zero, symmetric, 2f, ControlSurface.ControlInput.Pitch, 20f, false);
-		ControlSurface rudder = Control (c, "Rudder", new Vector3 (0, 1.4f, -5f), new Vector3 (0, 0, 90), symmetric, 1.5f, ControlSurface.ControlInput.Yaw, 25f, false);
-		ControlSurface tailplane = Control (c, "Tailplane", new Vector3 (0, 0.5f, -4.4f), Vector3.zero, symmetric, 6f, ControlSurface.ControlInput.Pitch, 0f, false);
-		ControlSurface fin = Control (c, "Fin", new Vector3 (0, 1.4f, -4.4f), new Vector3 (0, 0, 90), symmetric, 4f, ControlSurface.ControlInput.Yaw, 0f, false);
+		ControlSurface elevator = Control (c, "Elevator", new Vector3 (0, 1.2f, -5f), Vector3.zero, symmetric, 2f, ControlSurface.ControlInput.Pitch, 20f, false);
+		ControlSurface rudder = Control (c, "Rudder", new Vector3 (0, 1.8f, -5f), new Vector3 (0, 0, 90), symmetric, 1.5f, ControlSurface.ControlInput.Yaw, 25f, false);
+		ControlSurface tailplane = Control (c, "Tailplane", new Vector3 (0, 1.2f, -4.4f), Vector3.zero, symmetric, 6f, ControlSurface.ControlInput.Pitch, 0f, false);
+		ControlSurface fin = Control (c, "Fin", new Vector3 (0, 1.8f, -4.4f), new Vector3 (0, 0, 90), symmetric, 4f, ControlSurface.ControlInput.Yaw, 0f, false);
 		c.controlSurfaces = new ControlSurface[] { leftFlap, rightFlap, leftAileron, rightAileron, elevator, rudder };
 		c.tailFins = new ControlSurface[] { tailplane, fin };
 		c.aircraftAttachments = new AircraftAttachment[] { leftWing, rightWing, leftFlap, rightFlap, leftAileron, rightAileron, elevator, rudder, tailplane, fin };
 
-		// Engines, 12000 N in all, pushing along +z beside the fuselage.
+		// Engines, 7000 N in all, pushing along +z beside the fuselage.
 		c.engines = new Engine[engineCount];
 		for (int i = 0; i < engineCount; i++) {
 			Engine e = Add<Engine> ("Engine" + i, t, new Vector3 ((i % 2 == 0 ? -1 : 1) * (2.2f + 1.8f * (i / 2)), 0.2f, 1.5f));
 			e.aircraftController = c;
 			e.aircraftRigidbody = rb;
-			e.maxThrust = 12000f / engineCount;
+			e.maxThrust = 7000f / engineCount;
 			e.rpmChangeSpeed = 1f;
 			c.engines[i] = e;
 		}
@@ -267,7 +267,7 @@ public static class AircraftBuilder {
 		b.baseBouyancyTorque = 3000f;
 		b.waterYawMaxTorque = 2000f;
 		b.maxBouyancyDepth = 1.5f;
-		b.bouyancyForcePID = Pid (b.transform, "BouyancyForcePID", 1, 0.2f);
+		b.bouyancyForcePID = Pid (b.transform, "BouyancyForcePID", 1, 0.3f);
 		b.bouyancyTorquePID = Pid (b.transform, "BouyancyTorquePID", 1, 0.3f);
 		b.yawPoint = Node ("YawPoint", t, new Vector3 (0, -0.6f, -3.5f));
 		b.waterLevelParticles = new ParticleSystem[] { Particles ("Wake", t, new Vector3 (0, -0.6f, -3f)) };

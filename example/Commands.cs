@@ -13,7 +13,7 @@ public static class Commands {
 
 	public const string Usage = "commands: wait <s> | frame [n] | tilt <x> <y> <z> | touch <x> <y> [began|moved|stationary|ended] | untouch"
 		+ " | key|keydown|keyup <KeyCode> | axis <name> <value> | click <Method> [args] | slider <field> <value>"
-		+ " | gui <text> | type <n> <text> | pause on|off | load <scene> | show | prefs <key>";
+		+ " | gui <text> | type <n> <text> | screen <w> <h> | pause on|off | load <scene> | show | prefs <key>";
 
 	static readonly string[] ShownPrefs = {
 		"LevelProgress", "DifficultyMode", "LastLoadedChapter", "LastLoadedLevel", "AdsEnabled", "RewindCounter",
@@ -49,6 +49,7 @@ public static class Commands {
 		case "slider": Slider (a[1], F (a[2])); break;
 		case "gui": GUI.Click (rest); break;
 		case "type": GUI.Type (int.Parse (a[1]), rest.Substring (a[1].Length).Trim ()); break;
+		case "screen": Screen.width = int.Parse (a[1]); Screen.height = int.Parse (a[2]); break;
 		case "pause": EngineHost.Pause (a[1] == "on"); break;
 		case "load": EngineHost.LoadScene (a[1]); break;
 		case "show": Show (); break;
@@ -109,14 +110,25 @@ public static class Commands {
 		return i != 0 || f == 0 ? i.ToString () : f.ToString (CultureInfo.InvariantCulture);
 	}
 
+	static string V (UISlider s) { return V (s.value); }
+	static string V (float f) { return f.ToString ("0.##", CultureInfo.InvariantCulture); }
+
 	static string Text (UILabel label) { return label ? label.text : "-"; }
 
 	static void Show () {
-		Console.WriteLine ("scene: " + Application.loadedLevelName);
+		Console.WriteLine ("scene: " + Application.loadedLevelName + (PluginManager.manager ? " (PluginManager kept)" : ""));
 		StringBuilder sb = new StringBuilder ("open:");
-		foreach (UIPanel p in UnityEngine.Object.FindObjectsOfType<UIPanel> ())
-			if (p.alpha > 0.5f) sb.Append (" " + p.gameObject.name);
+		foreach (UIPanel p in UnityEngine.Object.FindObjectsOfType<UIPanel> ()) {
+			// As NGUI draws it: a panel inside another fades with it.
+			float alpha = p.alpha;
+			for (Transform t = p.transform.parent; t != null; t = t.parent) if (t.GetComponent<UIPanel> ()) alpha *= t.GetComponent<UIPanel> ().alpha;
+			if (alpha > 0.5f) sb.Append (" " + p.gameObject.name);
+		}
 		Console.WriteLine (sb);
+
+		SplashScreen splash = UnityEngine.Object.FindObjectOfType<SplashScreen> ();
+		if (splash) Console.WriteLine ("splash: image 1 " + (splash.splash1.enabled ? "shown, alpha " + splash.splash1.color.a.ToString ("0.00", CultureInfo.InvariantCulture) : "hidden")
+			+ ", image 2 " + (splash.splash2.enabled ? "shown, alpha " + splash.splash2.color.a.ToString ("0.00", CultureInfo.InvariantCulture) : "hidden"));
 
 		MainMenuControl menu = MainMenuControl.control;
 		if (menu) {
@@ -129,16 +141,29 @@ public static class Commands {
 							+ (b.badgeIcon.enabled ? "," + b.badgeIcon.spriteName : "") + (b.videoAdIcon.enabled ? ",ad" : ""));
 				}
 			sb.Append (" arrows:" + (menu.leftArrow.activeSelf ? "<" : "") + (menu.rightArrow.activeSelf ? ">" : ""));
+			sb.Append (menu.unlockAllLevelsButton.activeSelf ? " buy-button" : "");
+			for (int i = 0; i < menu.modeButtons.Length; i++) if (!menu.modeButtons[i].activeSelf) sb.Append (" mode marked:" + (i + 1));
 			Console.WriteLine (sb);
+			if (menu.settingsScreen.activeInHierarchy) Console.WriteLine ("settings: pitch " + V (menu.pitchSensitivitySlider) + " roll " + V (menu.rollSensitivitySlider)
+				+ " volume " + V (menu.volumeSlider) + " terrain " + V (menu.terrainQualitySlider) + " trees " + V (menu.treesToggle) + " shadows "
+				+ V (menu.shadowsToggle) + " vibration " + V (menu.vibrationToggle) + " | listener volume " + V (AudioListener.volume) + " | language " + Localization.language);
 		}
+
+		LoadWorld world = UnityEngine.Object.FindObjectOfType<LoadWorld> ();
+		if (world) Console.WriteLine ("loading: " + (world.firstTimeText.enabled ? "first-time text" : "loading text") + ", background x " + V (world.backGroundImage.localPosition.x)
+			+ " x-scale " + V (world.backGroundImage.localScale.x));
 
 		GameManager game = GameManager.manager;
 		if (game) Console.WriteLine ("hud: speed " + Text (game.speedText) + " | altitude " + Text (game.altitudeText) + " | heading "
-			+ Text (game.headingText) + " | notification " + Text (game.notificationText) + " | timer " + Text (game.timerLabel));
+			+ Text (game.headingText) + " | notification " + Text (game.notificationText) + " | timer " + Text (game.timerLabel)
+			+ " | sliders" + (game.enginePowerSlider.gameObject.activeSelf ? " thrust" : "") + (game.flapsSlider.gameObject.activeSelf ? " flaps" : "")
+			+ (game.yawSlider.gameObject.activeSelf ? " yaw" : "") + " | medal " + game.levelCompleteModeSprite.spriteName + " " + game.levelCompleteModeText.key);
 
 		AircraftController craft = AircraftController.controller;
 		if (craft) Console.WriteLine ("aircraft: speed " + craft.speedInKnts.ToString ("0.0", CultureInfo.InvariantCulture) + " kts, altitude "
 			+ craft.altitudeInFts.ToString ("0", CultureInfo.InvariantCulture) + " ft, crashed " + craft.crashed);
+
+		if (Social.Reports.Count > 0) Console.WriteLine ("social reports: " + string.Join (", ", Social.Reports));
 
 		sb = new StringBuilder ("prefs:");
 		foreach (string key in ShownPrefs) sb.Append (" " + key + "=" + Pref (key));

@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public static class MenuScenes {
 
-	public const string FullGameSku = "com.ixnelix.avionflightsimulator.unlockfullgame";
-
 	static Transform Node (string name, Transform parent) {
 		Transform t = new GameObject (name).transform;
 		if (parent != null) t.parent = parent;
@@ -29,8 +27,6 @@ public static class MenuScenes {
 	}
 
 	public static void Splash () {
-		// The store's product list, as the billing plugin's settings hold it in a build.
-		if (!AndroidInAppPurchaseManager.StoreProducts.Contains (FullGameSku)) AndroidInAppPurchaseManager.StoreProducts.Add (FullGameSku);
 		PluginManager plugins = Wiring.Make<PluginManager> ("PluginManager");
 		SplashScreen splash = Add<SplashScreen> ("SplashScreen", null);
 		splash.splash1 = Add<SpriteRenderer> ("Splash1", splash.transform);
@@ -93,7 +89,7 @@ public static class MenuScenes {
 		m.chapters = new ChapterHolder[Scenes.ChapterNames.Length];
 		for (int i = 0; i < m.chapters.Length; i++) {
 			m.chapterIndicators[i] = Add<UISprite> ("ChapterIndicator" + (i + 1), chaptersScreen);
-			ChapterHolder chapter = Add<ChapterHolder> ("Chapter" + (i + 1), m.chaptersHolder);
+			ChapterHolder chapter = m.chapters[i] = Add<ChapterHolder> ("Chapter" + (i + 1), m.chaptersHolder);
 			chapter.chapterNumber = i + 1;
 			chapter.chapterName = Scenes.ChapterNames[i];
 			chapter.thisTransform = chapter.transform;
@@ -134,7 +130,7 @@ public static class MenuScenes {
 		m.vibrationToggle = Add<UISlider> ("vibrationToggle", settings);
 		m.languageLabel = Add<UILabel> ("languageLabel", settings);
 
-		Wiring.Fill (m); System.Console.WriteLine ("DBG " + m.chapters.Length + " " + (m.chapters[0] == null) + " " + (m.chapters[0].thisTransform == null));
+		Wiring.Fill (m);
 	}
 
 	// A chapter's loading scene: the loading screen and the chapter's aircraft, kept for "Game".

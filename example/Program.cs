@@ -18,7 +18,7 @@ public static class Program {
 			try {
 				Commands.Execute (line);
 			} catch (Exception e) {
-				Console.WriteLine ("error: " + e.GetType ().Name + ": " + e.Message);
+				Console.WriteLine ("error: " + e.GetType ().Name + ": " + e.Message + " " + e.StackTrace?.Split ('\n')[0].Trim ());
 			}
 		}
 	}

@@ -48,9 +48,6 @@ public class BillingInventory
 
 public class AndroidInAppPurchaseManager
 {
-    // The product ids the store is set up with: the plugin's settings hold them in a build, the host adds them here.
-    public static readonly List<string> StoreProducts = new List<string>();
-
     public static event Action<BillingResult> ActionProductPurchased, ActionProductConsumed,
         ActionBillingSetupFinished, ActionRetrieveProducsFinished;
 
@@ -59,7 +56,7 @@ public class AndroidInAppPurchaseManager
     public bool IsInventoryLoaded;
     public BillingInventory Inventory = new BillingInventory();
 
-    // For EngineHost.Reset: not connected, nothing loaded or owned, no listeners (StoreProducts stay).
+    // For EngineHost.Reset: not connected, nothing loaded or owned, no listeners.
     internal static void Reset()
     {
         ActionProductPurchased = ActionProductConsumed = ActionBillingSetupFinished = ActionRetrieveProducsFinished = null;
@@ -76,8 +73,7 @@ public class AndroidInAppPurchaseManager
     public void RetrieveProducDetails()
     {
         EngineHost.Log("Billing.RetrieveProducDetails");
-        Inventory.Products.Clear();
-        foreach (string sku in StoreProducts) Inventory.Products.Add(new GoogleProductTemplate { SKU = sku });
+        // No product details come from a store here; the inventory is loaded with what is owned.
         IsInventoryLoaded = true;
         if (ActionRetrieveProducsFinished != null) ActionRetrieveProducsFinished(new BillingResult(0));
     }
