@@ -14,7 +14,7 @@ using UnityEngine;
 public static class AircraftBuilder {
 
 	// On a wheel at rest the root sits this far above the surface.
-	public const float RestHeight = 1.95f;
+	public const float RestHeight = 1.9f;
 
 	// The layer every new node gets.
 	public static int layer;
@@ -33,11 +33,10 @@ public static class AircraftBuilder {
 		return Node (name, parent, pos, euler).gameObject.AddComponent<T> ();
 	}
 
-	public static BoxCollider Box (string name, Transform parent, Vector3 pos, Vector3 size, string tag = "Untagged", bool trigger = false) {
+	public static BoxCollider Box (string name, Transform parent, Vector3 pos, Vector3 size, string tag = "Untagged") {
 		BoxCollider b = Add<BoxCollider> (name, parent, pos);
 		b.size = size;
 		b.tag = tag;
-		b.isTrigger = trigger;
 		return b;
 	}
 
@@ -60,10 +59,9 @@ public static class AircraftBuilder {
 		return f;
 	}
 
-	static PID Pid (Transform parent, string name, float kp, float kd) {
+	static PID Pid (Transform parent, string name, float kd) {
 		PID p = Add<PID> (name, parent, Vector3.zero);
 		p.name = name;
-		p.Kp = kp;
 		p.Kd = kd;
 		return p;
 	}
@@ -97,10 +95,11 @@ public static class AircraftBuilder {
 		c.cockpitStick = Node ("CockpitStick", t, new Vector3 (0, 0.3f, 2.2f));
 		c.cockpitStickMaxAngle = 20f;
 
-		c.arcadeRollPID = Pid (t, "ArcadeRollPID", 1, 0.1f);
-		c.arcadePitchPID = Pid (t, "ArcadePitchPID", 1, 0.1f);
-		c.semiSimRollPID = Pid (t, "SemiSimRollPID", 1, 0.1f);
-		c.semiSimPitchPID = Pid (t, "SemiSimPitchPID", 1, 0.1f);
+		// Their gains come from the controller's fields in its Awake.
+		c.arcadeRollPID = Pid (t, "ArcadeRollPID", 0);
+		c.arcadePitchPID = Pid (t, "ArcadePitchPID", 0);
+		c.semiSimRollPID = Pid (t, "SemiSimRollPID", 0);
+		c.semiSimPitchPID = Pid (t, "SemiSimPitchPID", 0);
 
 		// Cameras: chase, cockpit, wing, and the overview used after a crash or a win.
 		aircraft.AircraftCameras = new Transform[] {
@@ -267,8 +266,8 @@ public static class AircraftBuilder {
 		b.baseBouyancyTorque = 3000f;
 		b.waterYawMaxTorque = 2000f;
 		b.maxBouyancyDepth = 1.5f;
-		b.bouyancyForcePID = Pid (b.transform, "BouyancyForcePID", 1, 0.3f);
-		b.bouyancyTorquePID = Pid (b.transform, "BouyancyTorquePID", 1, 0.3f);
+		b.bouyancyForcePID = Pid (b.transform, "BouyancyForcePID", 0.3f);
+		b.bouyancyTorquePID = Pid (b.transform, "BouyancyTorquePID", 0.3f);
 		b.yawPoint = Node ("YawPoint", t, new Vector3 (0, -0.6f, -3.5f));
 		b.waterLevelParticles = new ParticleSystem[] { Particles ("Wake", t, new Vector3 (0, -0.6f, -3f)) };
 		b.waterLevelParticlesTransform = new Transform[] { b.waterLevelParticles[0].transform };

@@ -13,7 +13,7 @@ public static class Commands {
 
 	public const string Usage = "commands: wait <s> | frame [n] | tilt <x> <y> <z> | touch <x> <y> [began|moved|stationary|ended] | untouch"
 		+ " | key|keydown|keyup <KeyCode> | axis <name> <value> | click <Method> [args] | slider <field> <value>"
-		+ " | gui <text> | type <n> <text> | screen <w> <h> | pause on|off | load <scene> | show | prefs <key>";
+		+ " | gui <text> | type <n> <text> | screen <w> <h> | pause on|off | keyboard on|off | load <scene> | show | prefs <key>";
 
 	static readonly string[] ShownPrefs = {
 		"LevelProgress", "DifficultyMode", "LastLoadedChapter", "LastLoadedLevel", "AdsEnabled", "RewindCounter",
@@ -51,6 +51,8 @@ public static class Commands {
 		case "type": GUI.Type (int.Parse (a[1]), rest.Substring (a[1].Length).Trim ()); break;
 		case "screen": Screen.width = int.Parse (a[1]); Screen.height = int.Parse (a[2]); break;
 		case "pause": EngineHost.Pause (a[1] == "on"); break;
+		// A device without a touch screen: the aircraft reads the keys and axes instead of the tilt.
+		case "keyboard": AircraftController.controller.isTouchDevice = a[1] != "on"; break;
 		case "load": EngineHost.LoadScene (a[1]); break;
 		case "show": Show (); break;
 		case "prefs": Console.WriteLine (a[1] + " = " + Pref (a[1])); break;

@@ -4,13 +4,13 @@ using UnityEngine;
 /// <summary>
 /// The "Game" scene in code. The world: an island of terrain (layer 8, top at y 5) in a sea whose
 /// trigger plane (layer 4, WaterBody) tops at y 0; five airports (roots and runway boxes on layer
-/// 10, runway tops at 5.2, Airport 0 runs along +z from z -700 to 1300), a hill, a dirt runway
-/// (layer 12, x -1200) and a seaport (layer 11, x -6000) out at sea. GameManager holds its HUD,
-/// touch sliders (seen by an orthographic UI camera, 1 unit a pixel on the default 1280x720
-/// screen: thrust at pixel x 80, flaps at x 280, both from y 210 to 510; yaw along y 70 from x 490
-/// to 790), screens and panels, lights, radar and the 14 chapters of five levels each.
-/// The aircraft comes from the chapter scene; loaded directly, the scene builds the last loaded
-/// chapter's.
+/// 10, runway tops at 5.2, Airport 0 runs along +z from z -700 to 1300), a hill dead ahead of it
+/// (z 3000 to 3400, 200 high), a dirt runway (layer 12, x -1200) and a seaport (layer 11, x -6000)
+/// out at sea. GameManager holds its HUD, touch sliders (seen by an orthographic UI camera, 1 unit
+/// a pixel on the default 1280x720 screen: thrust at pixel x 80, flaps at x 280, both from y 210
+/// to 510; yaw along y 70 from x 490 to 790), screens and panels, lights, radar and the 14
+/// chapters of five levels each. The aircraft comes from the chapter scene; loaded directly, the
+/// scene builds the last loaded chapter's.
 /// </summary>
 public static class GameScene {
 
@@ -178,7 +178,7 @@ public static class GameScene {
 		land.gameObject.AddComponent<Terrain> ();
 		land.gameObject.AddComponent<TerrainDist> ();
 		Box ("Island", land, new Vector3 (0, Ground - 50, 1500), new Vector3 (8000, 100, 12000), 8);
-		Box ("Hill", land, new Vector3 (1500, Ground + 100, 1500), new Vector3 (400, 200, 400), 8);
+		Box ("Hill", land, new Vector3 (0, Ground + 100, 3200), new Vector3 (600, 200, 400), 8);
 		WaterBody water = Add<WaterBody> ("WaterPlane", Node ("Water", null, Vector3.zero, 4), Vector3.zero, 4);
 		water.waterPlane = water.transform;
 		water.gameObject.AddComponent<BoxCollider> ().isTrigger = true;
@@ -202,6 +202,7 @@ public static class GameScene {
 			Airport a = Add<Airport> ("Airport" + i, null, spots[i], 10);
 			a.thisTransform = a.transform;
 			Box ("RunwayBox", a.transform, new Vector3 (0, RunwayTop - 0.5f, 0), new Vector3 (40, 1, 2000), 10);
+			Box ("ApronBox", a.transform, new Vector3 (60, RunwayTop - 0.5f, 0), new Vector3 (80, 1, 300), 10);
 			a.runwayMeshTransform = gm.runways[i] = Node ("RunwayMesh", a.transform, Vector3.zero, 10);
 			a.airportMeshTransform = gm.airportMeshTransforms[i] = Node ("AirportMesh", a.transform, new Vector3 (80, 0, 0), 10);
 			a.airportMesh = gm.airportMeshes[i] = a.airportMeshTransform.gameObject;
