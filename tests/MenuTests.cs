@@ -232,6 +232,25 @@ public class MenuTests {
 		Play.NoErrors ();
 	}
 
+	[Fact]
+	public void BuyingFromAGameScreenUnlocksOnlyWhenOwnedAndThenClearsTheRewindLabels () {
+		Play.Start ("Chapter1", "LastLoadedChapter=1", "LastLoadedLevel=1");
+		string sku = null;
+		AndroidInAppPurchaseManager.ActionProductPurchased += r => sku = r.Purchase.SKU;
+		Play.Do ("wait 1.5", "click OnCalibrateDoneClick", "wait 0.6", "click OnPauseClick", "wait 0.6", "click BuyFullGameButtonClick", "wait 0.6", "click BuyFullGameYesClick");
+		GameManager game = GameManager.manager;
+		Assert.True (Play.Logged ("not paid"));
+		Assert.Equal ("(8)", game.rewindLabel1.text);
+		Assert.True (game.buyFullGameLevelFailButton.activeSelf);
+
+		AndroidInAppPurchaseManager.Client.Inventory.RecordPurchaseForTest (sku);
+		Play.Do ("wait 0.6", "click BuyFullGameButtonClick", "wait 0.6", "click BuyFullGameYesClick");
+		Assert.Equal (71, Play.Pref ("LevelProgress"));
+		Assert.Equal ("", game.rewindLabel1.text);
+		Assert.False (game.buyFullGameLevelFailButton.activeSelf || game.buyFullGameLevelWinButton.activeSelf);
+		Play.NoErrors ();
+	}
+
 	// Job 9.
 	[Fact]
 	public void SignInReportsGoldChaptersAndOpensTheBoards () {
