@@ -241,6 +241,10 @@ public static class GameScene {
 		Add<Controller> ("TiltGlider", null, new Vector3 (-500, 300, 0));
 		Add<UnityAnalyticsIntegration> ("Analytics", null, Vector3.zero);
 
+		// The lightning's light is dark until the dark night level switches it on.
+		gm.lightning = Add<Lightning> ("Lightning", null, new Vector3 (0, 3000, 0));
+		gm.lightning.lightningLight = gm.lightning.gameObject.AddComponent<Light> ();
+		gm.lightning.lightningLight.enabled = false;
 		Wiring.Fill (gm);
 	}
 

@@ -25,7 +25,7 @@ public static class Wiring {
 
 	static void Fill (Component c, int depth) {
 		foreach (FieldInfo f in c.GetType ().GetFields (BindingFlags.Public | BindingFlags.Instance)) {
-			if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
+			if (f.IsInitOnly || f.IsLiteral) continue;
 			object value = f.GetValue (c);
 			Type t = f.FieldType;
 			if (value is UnityEngine.Object u ? u != null : value != null) continue;

@@ -181,6 +181,18 @@ public class WorldTests {
 	}
 
 	[Fact]
+	public void LightningFlashesOnlyOnTheDarkNightLevelWhoseRunwayLightsStayDark () {
+		Fly (14, 3, true);
+		bool flashed = false;
+		for (int n = 0; n < 500; n++) { Play.Do ("frame"); flashed |= G.lightning.lightningLight.enabled; }
+		Assert.True (flashed);
+		Assert.All (G.airports, a => Assert.All (a.runwayLights, l => Assert.False (l.enableEmission)));
+		Fly (5, 4, true);
+		for (int n = 0; n < 500; n++) { Play.Do ("frame"); Assert.False (G.lightning.lightningLight.enabled); }
+		Assert.Contains (G.airports, a => a.runwayLights[0].enableEmission);
+	}
+
+	[Fact]
 	public void LevelScriptsFailEnginesChangeBrakesRunTimersAndSmoke () {
 		// Chapter 12 level 4 stiffens the brakes at the start.
 		Fly (12, 4, true);
