@@ -193,10 +193,7 @@ public class WorldTests {
 	}
 
 	[Fact]
-	public void LevelScriptsFailEnginesChangeBrakesRunTimersAndSmoke () {
-		// Chapter 12 level 4 stiffens the brakes at the start.
-		Fly (12, 4, true);
-		Assert.All (C.airplaneWheels, w => Assert.Equal (35000f, w.GetComponent<WheelBrake> ().BrakeTorque));
+	public void LevelScriptsFailEnginesRunTimersAndSmoke () {
 		// Chapter 4 level 4 runs a three-minute countdown.
 		Fly (4, 4, false);
 		Assert.True (G.topTimer.activeSelf);

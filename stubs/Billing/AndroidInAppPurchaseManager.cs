@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum GooglePurchaseState { purchased, canceled, refunded }
+public enum GooglePurchaseState { purchased, canceled }
 
 public class GooglePurchaseTemplate
 {

@@ -20,9 +20,9 @@ namespace UnityEngine
         }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
-    public enum SystemLanguage { English, French, German, Spanish, Italian, Portuguese, Russian, Chinese, Japanese, Korean, Unknown }
+    public enum SystemLanguage { English }
 
     public static class SleepTimeout
     {

@@ -12,7 +12,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -68,7 +67,6 @@ namespace UnityEngine
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
         public Light light { get { return GetComponent<Light>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
 
         // Reaches every behaviour of an active object, enabled or not, as Unity's does.
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

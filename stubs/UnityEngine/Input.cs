@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
 
@@ -15,18 +15,16 @@ namespace UnityEngine
         public static int touchCount { get { return touches.Length; } }
         public static Vector3 mousePosition { get; set; }
 
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0f; }
-        public static bool GetMouseButton(int button) { return mouse[button]; }
         public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
         public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
 
         // Host side: touches stay as set until set again; key and button edges last for the next frame.
         public static void SetTouches(params Touch[] t) { touches = t; }
-        public static void PressKey(KeyCode key) { held.Add(key); down.Add(key); }
-        public static void ReleaseKey(KeyCode key) { held.Remove(key); up.Add(key); }
+        public static void PressKey(KeyCode key) { down.Add(key); }
+        public static void ReleaseKey(KeyCode key) { up.Add(key); }
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
         public static void SetMouseButton(int button, bool pressed)
         {
@@ -43,7 +41,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             EndFrame();
-            held.Clear();
             axes.Clear();
             for (int i = 0; i < 3; i++) mouse[i] = false;
             acceleration = mousePosition = Vector3.zero;
@@ -55,7 +52,6 @@ namespace UnityEngine
     public class Gyroscope
     {
         public bool enabled { get; set; }
-        public Quaternion attitude { get; set; } = Quaternion.identity;
     }
 
     public struct Touch
@@ -67,5 +63,5 @@ namespace UnityEngine
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, B = 98, G = 103, LeftControl = 306 }
+    public enum KeyCode { Escape = 27, Space = 32, B = 98, G = 103, LeftControl = 306 }
 }

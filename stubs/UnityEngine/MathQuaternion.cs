@@ -23,9 +23,6 @@ namespace UnityEngine
             return new Vector3(v.x + q.w * tx + q.y * tz - q.z * ty, v.y + q.w * ty + q.z * tx - q.x * tz, v.z + q.w * tz + q.x * ty - q.y * tx);
         }
 
-        public static bool operator == (Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-        public static bool operator != (Quaternion a, Quaternion b) => !(a == b);
-
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
@@ -140,7 +137,5 @@ namespace UnityEngine
             if (angle == 0f) return to;
             return SlerpUnclamped(from, to, Mathf.Min(1f, maxDegreesDelta / angle));
         }
-
-        public override string ToString() => string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
     }
 }

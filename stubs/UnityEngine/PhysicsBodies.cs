@@ -2,8 +2,8 @@
 // and integrates them with gravity, drag and its inertia tensor each fixed step. Its centre of mass is its position.
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
+    public enum RigidbodyInterpolation { Interpolate = 1 }
 
     public class Rigidbody : Component
     {

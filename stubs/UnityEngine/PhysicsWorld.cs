@@ -12,8 +12,6 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public struct ContactPoint
@@ -29,9 +27,6 @@ namespace UnityEngine
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-        public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-        public Transform transform { get { return gameObject.transform; } }
     }
 
     public static class Physics

@@ -43,10 +43,8 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { store[key] = value; }
-        public static void SetFloat(string key, float value) { store[key] = value; }
         public static void SetString(string key, string value) { store[key] = value; }
         public static bool HasKey(string key) { return store.ContainsKey(key); }
-        public static void DeleteKey(string key) { store.Remove(key); }
         public static void DeleteAll() { store.Clear(); }
 
         internal static void Reset() { store.Clear(); path = null; }

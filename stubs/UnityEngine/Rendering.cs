@@ -45,7 +45,6 @@ namespace UnityEngine
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         public Shader shader;
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
         public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out var c) ? c : Color.white; }
         public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
