@@ -1,11 +1,10 @@
 using System;
-using System.Collections;
 using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Fills the public fields a scene would hold and the builder left unset: strings empty, arrays,
-/// lists and curves empty, materials and shaders new, and each object reference (hidden ones stay
+/// Fills the public fields a scene would hold and the builder left unset: strings empty, arrays
+/// and curves empty, materials and shaders new, and each object reference (hidden ones stay
 /// empty, as in a scene) a new child GameObject named after the field that holds the wanted
 /// component, itself filled the same way, two levels deep.
 /// </summary>
@@ -31,7 +30,6 @@ public static class Wiring {
 			if (value is UnityEngine.Object u ? u != null : value != null) continue;
 			if (t == typeof (string)) f.SetValue (c, string.Empty);
 			else if (t.IsArray) f.SetValue (c, Array.CreateInstance (t.GetElementType (), 0));
-			else if (typeof (IList).IsAssignableFrom (t) && !t.IsAbstract) f.SetValue (c, Activator.CreateInstance (t));
 			else if (t == typeof (AnimationCurve)) f.SetValue (c, new AnimationCurve ());
 			else if (t == typeof (Material) || t == typeof (Shader)) f.SetValue (c, Activator.CreateInstance (t));
 			else if (depth > 0 && !f.IsDefined (typeof (HideInInspector)) && (t == typeof (GameObject) || typeof (Component).IsAssignableFrom (t))) {

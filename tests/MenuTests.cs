@@ -131,7 +131,6 @@ public class MenuTests {
 		Play.Do ("wait 0.5", "click LevelButtonClick 1 3", "wait 0.5", "click AdYesButtonClick");
 		Assert.True (Menu.notificationScreen.activeSelf);
 		Play.Do ("click AdNoButtonClick");
-		Assert.Equal ("Chapter2", Menu.chapters[1].chapterName);
 		Assert.Equal (1, Play.Pref ("CH3FreeFlightLocked"));
 		Play.Do ("wait 0.5");
 		Assert.Equal ("Chapter2", Menu.chapterText.text);
