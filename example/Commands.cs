@@ -148,7 +148,7 @@ public static class Commands {
 			Console.WriteLine (sb);
 			if (menu.settingsScreen.activeInHierarchy) Console.WriteLine ("settings: pitch " + V (menu.pitchSensitivitySlider) + " roll " + V (menu.rollSensitivitySlider)
 				+ " volume " + V (menu.volumeSlider) + " terrain " + V (menu.terrainQualitySlider) + " trees " + V (menu.treesToggle) + " shadows "
-				+ V (menu.shadowsToggle) + " vibration " + V (menu.vibrationToggle) + " | listener volume " + V (AudioListener.volume) + " | language " + Localization.language);
+				+ V (menu.shadowsToggle) + " vibration " + V (menu.vibrationToggle) + " | listener volume " + V (AudioListener.volume) + " | language " + Text (menu.languageLabel));
 		}
 
 		LoadWorld world = UnityEngine.Object.FindObjectOfType<LoadWorld> ();

@@ -1306,7 +1306,7 @@ public class GameManager : MonoBehaviour {
                 // matches the default levelFailWaitTime).
                 craftControl.crashTime = Time.time - 2f;
             }
-            else if(levelNum<6 && currentCheckPoint>=currentLevel.checkPoints.Length)
+            else if(levelNum<6 && levelWin)
             {
                 // Pause after the final checkpoint jumps straight to the result screen.
                 lastCheckTime = Time.time - levelCompleteWaitTime;
@@ -1573,6 +1573,8 @@ public class GameManager : MonoBehaviour {
 					}
 					PlayerPrefs.Save();
 
+					//On ad completion, refresh the ad request
+					HZIncentivizedAd.fetch("default");
 					OnContinueClick();
 					//Skip the current scene
 				}

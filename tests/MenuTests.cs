@@ -177,8 +177,10 @@ public class MenuTests {
 		Assert.Equal (7, Play.Pref ("SoundVolume"));
 		Assert.Equal (0.35f, AudioListener.volume, 3);
 		Assert.Equal (0, Play.Pref ("Shadows"));
+		Assert.Equal ("English", Menu.languageLabel.text);
 		Play.Do ("click SettingsLanguageButtonClick");
 		Assert.Equal ("French", PlayerPrefs.GetString ("Language"));
+		Assert.Equal ("French", Menu.languageLabel.text);
 		Play.Do ("click SettingsLanguageButtonClick");
 		Assert.Equal ("English", PlayerPrefs.GetString ("Language"));
 

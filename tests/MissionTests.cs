@@ -292,8 +292,14 @@ public class MissionTests {
 		Play.Do ("wait 1.5", "tilt 0 -0.5 -0.8", "pause on", "key Escape", "wait 2");
 		Assert.True (Game.gameHUD.activeSelf && !Game.calibrateScreen.activeSelf && !Game.pauseScreen.activeSelf);
 		Assert.Equal (1f, Time.timeScale);
-		Finish ();
-		Assert.True (Game.rateUsScreen.activeSelf);
+		// A pause right after the last checkpoint goes straight to the result.
+		CheckPoint last = Game.chapters[2].levelsData[0].checkPoints[Game.chapters[2].levelsData[0].checkPoints.Length - 1];
+		for (int n = 0; n < 400 && !last.checkPointTriggered; n++) {
+			foreach (CheckPoint cp in Object.FindObjectsOfType<CheckPoint> ()) cp.CheckPointTriggered ();
+			EngineHost.Frame ();
+		}
+		Play.Do ("click OnPauseClick", "wait 0.6");
+		Assert.True (Game.rateUsScreen.activeSelf && !Game.pauseScreen.activeSelf);
 		Play.Do ("wait 0.6", "pause on", "key Escape", "wait 0.6");
 		Assert.True (Game.levelCompleteScreen.activeSelf && !Game.pauseScreen.activeSelf && !Game.rateUsScreen.activeSelf);
 		Assert.Equal (0, Play.Pref ("AlreadyRated"));
@@ -304,7 +310,7 @@ public class MissionTests {
 	// Job 19.
 	[Fact]
 	public void SkippingAFailedLevelByAWatchedAdSavesProgressWithoutAMedalAndLoadsTheNextLevel () {
-		Fly (1, 3, 1);
+		Fly (1, 2, 1);
 		Dive ();
 		Play.Do ("wait 3");
 		Assert.True (Game.levelFailedScreen.activeSelf && Game.skipLevelButton.activeInHierarchy);
@@ -315,12 +321,17 @@ public class MissionTests {
 		HZIncentivizedAd.fetch ("default");
 		GameManager failed = Game;
 		Play.Do ("click OnSkipLevelButtonClick");
-		Assert.Equal (4, Play.Pref ("LevelProgress"));
-		Assert.Equal (0, Play.Pref ("CH1LV3"));
-		Assert.Equal (4, Play.Pref ("LastLoadedLevel"));
+		Assert.Equal (3, Play.Pref ("LevelProgress"));
+		Assert.Equal (0, Play.Pref ("CH1LV2"));
+		Assert.Equal (3, Play.Pref ("LastLoadedLevel"));
 		Play.Do ("wait 1");
 		Assert.NotSame (failed, Game);
 		Assert.True (Game.calibrateScreen.activeSelf);
+		// The skip's ad fetched the next one: a second skip in the session works too.
+		Play.Do ("click OnCalibrateNowClick", "wait 2");
+		Dive ();
+		Play.Do ("wait 3", "click OnSkipLevelButtonClick");
+		Assert.Equal (4, Play.Pref ("LevelProgress"));
 		Play.NoErrors ();
 	}
 }
