@@ -117,6 +117,12 @@ public static class Commands {
 
 	static string Text (UILabel label) { return label ? label.text : "-"; }
 
+	static string R (float f) { return ((int) Math.Round (f)).ToString (CultureInfo.InvariantCulture); }
+
+	static string P (Vector3 v) { return "(" + R (v.x) + ", " + R (v.y) + ", " + R (v.z) + ")"; }
+
+	static string OnOff (bool on) { return on ? "on" : "off"; }
+
 	static void Show () {
 		Console.WriteLine ("scene: " + Application.loadedLevelName + (PluginManager.manager ? " (PluginManager kept)" : ""));
 		StringBuilder sb = new StringBuilder ("open:");
@@ -158,12 +164,38 @@ public static class Commands {
 		GameManager game = GameManager.manager;
 		if (game) Console.WriteLine ("hud: speed " + Text (game.speedText) + " | altitude " + Text (game.altitudeText) + " | heading "
 			+ Text (game.headingText) + " | notification " + Text (game.notificationText) + " | timer " + Text (game.timerLabel)
-			+ " | sliders" + (game.enginePowerSlider.gameObject.activeSelf ? " thrust" : "") + (game.flapsSlider.gameObject.activeSelf ? " flaps" : "")
-			+ (game.yawSlider.gameObject.activeSelf ? " yaw" : "") + " | medal " + game.levelCompleteModeSprite.spriteName + " " + game.levelCompleteModeText.key);
+			+ " | sliders" + (game.enginePowerSlider.gameObject.activeInHierarchy ? " thrust" : "") + (game.flapsSlider.gameObject.activeInHierarchy ? " flaps" : "")
+			+ (game.yawSlider.gameObject.activeInHierarchy ? " yaw" : "") + " | medal " + game.levelCompleteModeSprite.spriteName + " " + game.levelCompleteModeText.key);
+
+		if (game) {
+			// Sun or moon, the storm's rain and fog, the runway lights, the lightning (the flag it keeps) and the lit radar places.
+			bool lights = false, storm = CameraControl.control && CameraControl.control.rainStormEffect.activeSelf;
+			foreach (Airport a in game.airports) foreach (ParticleSystem l in a.runwayLights) lights |= l.gameObject.activeInHierarchy && l.enableEmission;
+			bool bolts = (bool) typeof (Lightning).GetField ("lightningOn", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (game.lightning);
+			sb = new StringBuilder ("world: " + (game.sunLight.gameObject.activeSelf ? "day" : "night") + (storm ? ", storm (rain)" : "")
+				+ (RenderSettings.fog ? ", fog " + V (RenderSettings.fogStartDistance) + " to " + V (RenderSettings.fogEndDistance) : "")
+				+ " | runway lights " + OnOff (lights) + " | lightning " + OnOff (bolts) + " | radar places");
+			for (int i = 0; i < game.radarSprites.Length; i++) if (game.radarSprites[i].enabled) sb.Append (" " + game.radarSpriteTargets[i].name);
+			Console.WriteLine (sb);
+			Terrain land = Terrain.activeTerrain;
+			Console.WriteLine ("terrain: pixel error " + V (land.heightmapPixelError) + ", basemap distance " + V (land.basemapDistance) + ", trees "
+				+ OnOff (game.terrainTrees.activeSelf) + ", shadows " + OnOff (AircraftController.controller && AircraftController.controller.shadowsHolder != null));
+			sb = new StringBuilder ("scenery:");
+			foreach (MonoBehaviour m in UnityEngine.Object.FindObjectsOfType<MonoBehaviour> ()) {
+				Transform rotor = m is RandomRotation r ? r.rotors[0] : m is DummyAircraftRotor d ? d.rotorTransform : null;
+				if (rotor || m is UFOControl || m is Controller)
+					sb.Append (" " + m.name + " " + P (m.transform.position) + (rotor ? " rotor " + R (rotor.localRotation.eulerAngles.z) : ""));
+			}
+			Console.WriteLine (sb);
+		}
 
 		AircraftController craft = AircraftController.controller;
 		if (craft) Console.WriteLine ("aircraft: speed " + craft.speedInKnts.ToString ("0.0", CultureInfo.InvariantCulture) + " kts, altitude "
-			+ craft.altitudeInFts.ToString ("0", CultureInfo.InvariantCulture) + " ft, crashed " + craft.crashed);
+			+ craft.altitudeInFts.ToString ("0", CultureInfo.InvariantCulture) + " ft, crashed " + craft.crashed + ", position " + P (craft.thisTransform.position)
+			+ ", heading " + R (craft.thisTransform.eulerAngles.y) + ", gear " + (craft.landingGearFactor == 1f ? "down" : craft.landingGearFactor == 0f ? "up" : "moving")
+			+ ", brakes " + OnOff (craft.brakeInput) + ", camera " + craft.airCraft.GetCameraType () + (craft.airCraft.GetCameraType () == AircraftController.CameraType.cockPit ? " (cockpit)" : ""));
+		if (craft && craft.bouyancyPoint) Console.WriteLine ("water: spray " + (craft.bouyancyPoint.sprayParticles[0].isPlaying ? "rate " + V (craft.bouyancyPoint.sprayParticles[0].emissionRate) : "off")
+			+ ", splash sound " + (craft.bouyancyPoint.waterSplashSound.isPlaying ? "volume " + V (craft.bouyancyPoint.waterSplashSound.volume) : "off"));
 
 		if (Social.Reports.Count > 0) Console.WriteLine ("social reports: " + string.Join (", ", Social.Reports));
 

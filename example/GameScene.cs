@@ -207,7 +207,8 @@ public static class GameScene {
 			a.airportMeshTransform = gm.airportMeshTransforms[i] = Node ("AirportMesh", a.transform, new Vector3 (80, 0, 0), 10);
 			a.airportMesh = gm.airportMeshes[i] = a.airportMeshTransform.gameObject;
 			gm.controlTowerRadars[i] = Node ("ControlTowerRadar", a.airportMeshTransform, new Vector3 (0, 30, 0));
-			a.runwayLights = new ParticleSystem[] { AircraftBuilder.Particles ("RunwayLight0", a.transform, new Vector3 (-22, RunwayTop, 0)), AircraftBuilder.Particles ("RunwayLight1", a.transform, new Vector3 (22, RunwayTop, 0)) };
+			// The runway lights are off until a night level switches them on.
+			a.runwayLights = new ParticleSystem[] { AircraftBuilder.Particles ("RunwayLight0", a.transform, new Vector3 (-22, RunwayTop, 0), false), AircraftBuilder.Particles ("RunwayLight1", a.transform, new Vector3 (22, RunwayTop, 0), false) };
 			gm.runWayStartPoints[i] = Node ("StartPoint", a.transform, new Vector3 (0, RunwayTop + AircraftBuilder.RestHeight, -950));
 			gm.airports[i] = a;
 		}

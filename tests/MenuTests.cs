@@ -172,6 +172,8 @@ public class MenuTests {
 		Play.Do ("wait 0.5", "click SettingsButtonClick");
 		Assert.Equal (0.5f, Menu.pitchSensitivitySlider.value, 3);
 		Assert.Equal (1f, Menu.volumeSlider.value, 3);
+		Play.Do ("slider volumeSlider 1.7");
+		Assert.Equal (10, Play.Pref ("SoundVolume"));
 		Play.Do ("slider pitchSensitivitySlider 0.73", "slider rollSensitivitySlider 1", "slider volumeSlider 0.7", "slider terrainQualitySlider 0", "click ShadowButtonClick");
 		Assert.Equal (7, Play.Pref ("PitchSensitivity"));
 		Assert.Equal (7, Play.Pref ("SoundVolume"));

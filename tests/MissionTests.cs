@@ -162,17 +162,19 @@ public class MissionTests {
 
 	// Dropped flat onto Airport 0's runway (x 0) or the terrain beside it (x -300), on the wheels or
 	// the belly. The body breaks above 10 m/s on the runway (halved in true simulation), 2 on
-	// terrain; wheels above 5 on terrain; anything touching above 2.5 times take-off speed.
+	// terrain; wheels above 5 on terrain; anything touching above 2.5 times take-off speed. A sink
+	// that passes the runway's 0.2 over the island in one step still meets the runway (arcade: 15).
 	[Theory]
-	[InlineData (2, false, 0, 8, 0, true)]
-	[InlineData (1, false, 0, 8, 0, false)]
-	[InlineData (1, false, 0, 6, 190, true)]
-	[InlineData (0, false, -300, 3, 0, true)]
-	[InlineData (0, true, -300, 18, 0, true)]
-	public void HardContactsCrashByPartSurfaceAndTheModesLimits (int mode, bool wheels, float x, float sink, float knots, bool crashes) {
+	[InlineData (2, false, 0, 8, 0, 0.1f, true)]
+	[InlineData (1, false, 0, 8, 0, 0.1f, false)]
+	[InlineData (1, false, 0, 6, 190, 0.1f, true)]
+	[InlineData (0, false, -300, 3, 0, 0.1f, true)]
+	[InlineData (0, true, -300, 18, 0, 0.1f, true)]
+	[InlineData (0, false, 0, 12, 0, 0.28f, false)]
+	public void HardContactsCrashByPartSurfaceAndTheModesLimits (int mode, bool wheels, float x, float sink, float knots, float above, bool crashes) {
 		Fly (1, 1, mode);
 		float top = x == 0 ? GameScene.RunwayTop : GameScene.Ground;
-		Put (new Vector3 (x, top + (wheels ? AircraftBuilder.RestHeight : 0.7f) + 0.1f, 0), knots, wheels);
+		Put (new Vector3 (x, top + (wheels ? AircraftBuilder.RestHeight : 0.7f) + above, 0), knots, wheels);
 		Craft.thisRigidbody.velocity -= Vector3.up * sink;
 		Play.Do ("frame 10");
 		Assert.Equal (crashes, Craft.crashed);

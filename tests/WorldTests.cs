@@ -237,7 +237,8 @@ public class WorldTests {
 		Assert.Equal (1, Play.Pref ("TryAirplane"));
 		Assert.NotSame (bench, Play.Find<StagingManager> ());
 		Assert.Same (Play.Find<StagingManager> ().Airplanes[1], C.gameObject);
-		Play.Do ("gui Try Water", "frame", "wait 2");
+		// A click on a button that is not drawn (already on the runway) is gone after that frame.
+		Play.Do ("gui Try Runway", "frame", "gui Try Water", "frame", "wait 2");
 		Assert.Equal (1, Play.Pref ("WaterLanding"));
 		Assert.True (C.bouyancyPoint.touchingWater && !C.crashed && C.thisTransform.position.x == -80f);
 		Play.Do ("gui Try Semi Simulation", "frame", "frame");

@@ -6,7 +6,9 @@ public class UIButton : MonoBehaviour
     public bool isEnabled = true;
 }
 
+// Its value stays within 0..1, as NGUI keeps it.
 public class UISlider : MonoBehaviour
 {
-    public float value;
+    float current;
+    public float value { get { return current; } set { current = Mathf.Clamp01(value); } }
 }

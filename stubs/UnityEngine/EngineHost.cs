@@ -87,6 +87,7 @@ namespace UnityEngine
             SendAll("Update");
             SendAll("LateUpdate");
             foreach (var b in Live()) if (b.started && b.Has("OnGUI")) { GUI.Begin(); b.Send("OnGUI"); }
+            GUI.EndFrame();
             Input.EndFrame();
             foreach (var d in doomed.Where(d => d.time <= Time.time + 1e-6).ToList()) { doomed.Remove(d); DestroyNow(d.obj); }
             if (pendingLevel != null) LoadScene(pendingLevel);

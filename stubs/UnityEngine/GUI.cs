@@ -9,7 +9,7 @@ namespace UnityEngine
         static readonly Dictionary<int, string> typed = new Dictionary<int, string>();
         static int field;
 
-        // Host side: the next Button with this text returns true once; the n-th TextField of an OnGUI call returns text once.
+        // Host side: the frame's next Button with this text returns true once; the n-th TextField of an OnGUI call returns text once.
         public static void Click(string buttonText) { clicks.Add(buttonText); }
         public static void Type(int field, string text) { typed[field] = text; }
 
@@ -24,6 +24,8 @@ namespace UnityEngine
         }
 
         internal static void Begin() { field = 0; }
+        // After the frame's OnGUI calls: a click on a button that was not drawn is gone.
+        internal static void EndFrame() { clicks.Clear(); }
         internal static void Reset() { clicks.Clear(); typed.Clear(); field = 0; }
     }
 }

@@ -141,7 +141,8 @@ namespace UnityEngine
 
         // A moving body's solid boxes newly touching another body or a static box: one OnCollisionEnter to each side,
         // with a contact for each pair of boxes, as Unity reports per pair of bodies. Each overlapping box pushes the
-        // body out along the shallowest axis and stops its velocity into the box. A contact lasts while within Skin.
+        // body out along the shallowest axis and stops its velocity into the box, the highest box first (a runway on the
+        // terrain is met before the terrain under it). A contact lasts while within Skin.
         static void Collide(Rigidbody[] bodies, List<Collider> live)
         {
             var solid = Boxes(live).Where(x => !x.c.isTrigger).ToList();
@@ -154,7 +155,7 @@ namespace UnityEngine
                 if (own.Count == 0) continue;
                 Vector3 shift = Vector3.zero, v = b.velocity, uMin = own[0].min, uMax = own[0].max;
                 foreach (var a in own) for (int i = 0; i < 3; i++) { uMin[i] = Mathf.Min(uMin[i], a.min[i]); uMax[i] = Mathf.Max(uMax[i], a.max[i]); }
-                var near = solid.Where(o => o.body != b && Depth(uMin, uMax, o.min, o.max, out _) >= -Skin).ToList();
+                var near = solid.Where(o => o.body != b && Depth(uMin, uMax, o.min, o.max, out _) >= -Skin).OrderByDescending(o => o.max.y).ToList();
                 var fresh = new Dictionary<Object, List<ContactPoint>>();
                 foreach (var a in own)
                 {
