@@ -4,8 +4,12 @@ using UnityEngine;
 /// The one aircraft every chapter flies, built in code as a chapter scene holds it: a 1500 kg
 /// high-wing twin (four engines from chapter 13 on) on a nose-wheel gear, centre of mass at the
 /// root, +z forward, every part on layer 9. The water chapters (2 and 7) get a BouyancyPoint and
-/// a hull tagged WaterCompatible.
-/// Indices the scripts use: cameras 0 chase, 1 cockpit, 2 wing, 3 overview; engines 0..1 (0..3);
+/// a hull tagged WaterCompatible. Its engines give 7000 of thrust in all; chapter 1's give 9000,
+/// so that 55 % of it (level 4's limit) still passes 60 knots, and chapter 9 flies a jet: one
+/// engine on the centre line, 50000 of thrust and a tenth of the speed drag, for level 2's 300
+/// knots.
+/// Indices the scripts use: cameras 0 chase, 1 cockpit, 2 wing, 3 overview; engines 0..1 (0..3,
+/// only 0 in chapter 9);
 /// levelEffects 0..5 (particle systems, effect 1 starts 200 behind and moves up in chapter 13
 /// level 4); levelCriticalComponents 0 engine mount, 1 outer wing, 2 and 5 engine smoke, 3 and 6
 /// the last two engines, 4 propeller, 7 and 8 the missile prefab (under a switched-off holder, so
@@ -74,7 +78,8 @@ public static class AircraftBuilder {
 
 	public static GameObject Build (int chapter) {
 		bool water = chapter == 2 || chapter == 7;
-		int engineCount = chapter >= 13 ? 4 : 2;
+		int engineCount = chapter == 9 ? 1 : chapter >= 13 ? 4 : 2;
+		float thrust = chapter == 9 ? 50000f : chapter == 1 ? 9000f : 7000f;
 		layer = 9;
 		Transform t = Node ("Aircraft", null, Vector3.zero);
 		GameObject root = t.gameObject;
@@ -91,6 +96,7 @@ public static class AircraftBuilder {
 		c.thisRigidbody = rb;
 		c.difficultyMode = (DifficultyMode) PlayerPrefs.GetInt ("DifficultyMode");
 		c.takingOffSpeedInKnts = 60f;
+		if (chapter == 9) c.coefficientOfDrag = 0.000001f;
 		c.isTerrainLanding = chapter == 6;
 		c.cockpitStick = Node ("CockpitStick", t, new Vector3 (0, 0.3f, 2.2f));
 		c.cockpitStickMaxAngle = 20f;
@@ -137,20 +143,20 @@ public static class AircraftBuilder {
 		c.tailFins = new ControlSurface[] { tailplane, fin };
 		c.aircraftAttachments = new AircraftAttachment[] { leftWing, rightWing, leftFlap, rightFlap, leftAileron, rightAileron, elevator, rudder, tailplane, fin };
 
-		// Engines, 7000 N in all, pushing along +z beside the fuselage.
+		// Engines sharing the thrust, pushing along +z beside the fuselage (chapter 9's one on its centre line).
 		c.engines = new Engine[engineCount];
 		for (int i = 0; i < engineCount; i++) {
-			Engine e = Add<Engine> ("Engine" + i, t, new Vector3 ((i % 2 == 0 ? -1 : 1) * (2.2f + 1.8f * (i / 2)), 0.2f, 1.5f));
+			Engine e = Add<Engine> ("Engine" + i, t, new Vector3 (engineCount == 1 ? 0 : (i % 2 == 0 ? -1 : 1) * (2.2f + 1.8f * (i / 2)), 0.2f, 1.5f));
 			e.aircraftController = c;
 			e.aircraftRigidbody = rb;
-			e.maxThrust = 7000f / engineCount;
+			e.maxThrust = thrust / engineCount;
 			e.rpmChangeSpeed = 1f;
 			c.engines[i] = e;
 		}
 		c.hasJetExhaust = true;
 		c.jetParticleSystems = new ParticleSystem[] {
 			Particles ("JetExhaust0", c.engines[0].transform, new Vector3 (0, 0, -1)),
-			Particles ("JetExhaust1", c.engines[1].transform, new Vector3 (0, 0, -1))
+			Particles ("JetExhaust1", c.engines[Mathf.Min (1, engineCount - 1)].transform, new Vector3 (0, 0, -1))
 		};
 
 		// Gear: each wheel (WheelCollider, WheelBrake and a box tagged Wheel for hard touchdowns)
@@ -200,7 +206,7 @@ public static class AircraftBuilder {
 			Node ("EngineMount", t, new Vector3 (4f, 0.2f, 1.5f)).gameObject,
 			Node ("OuterWing", t, new Vector3 (4.5f, 1f, 0)).gameObject,
 			Particles ("EngineSmoke0", t, new Vector3 (4f, 0.2f, 0.5f)).gameObject,
-			c.engines[engineCount - 2].gameObject,
+			c.engines[Mathf.Max (0, engineCount - 2)].gameObject,
 			Node ("Propeller", t, new Vector3 (4f, 0.2f, 2.5f)).gameObject,
 			Particles ("EngineSmoke1", t, new Vector3 (-4f, 0.2f, 0.5f)).gameObject,
 			c.engines[engineCount - 1].gameObject,

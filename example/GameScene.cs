@@ -17,7 +17,7 @@ public static class GameScene {
 	public const float Ground = 5f, RunwayTop = 5.2f;
 
 	// Each chapter's five levels: the start (g runway, G runway at night, r rolling down the
-	// runway at 80 knots, w water, d dirt runway, a in the air 3.5 km before Airport 0), then one
+	// runway at 80 knots, w water, d dirt runway, a in the air 2 km before Airport 0), then one
 	// letter a checkpoint: T time, V speed 60 kn, v speed under 20 kn, A above 100 ft, a under
 	// 50 ft, R through a ring, X out of a ring, D near a waypoint, d 500 m from the start, P at
 	// the airport (the seaport on water) under 20 kn, C left to the level script. "!" is a storm.
@@ -35,7 +35,7 @@ public static class GameScene {
 		"gTVAR gTVAdC gTVC gTVAR GTVAR!",
 		"gTVAR gTVC gTVAR gTVAC gTVACC",
 		"gTVAR gTVC gTVAR gTVC gTVARDR",
-		"gTVAR gTVAR gTVCA gTVCTC aTTTC",
+		"gTVAR gTVAR gTVTCA gTVCTC aTTTC",
 		"gTVARDRD gTVARC GTVC rTCT gTVAR"
 	};
 
@@ -257,7 +257,7 @@ public static class GameScene {
 		string chain = code.Substring (1).TrimEnd ('!');
 		float ground = onWater ? 0f : Ground;
 		Vector3 start = onWater ? new Vector3 (-6000, 0.1f, 0) : kind == 'd' ? new Vector3 (-1200, Ground + 0.1f + AircraftBuilder.RestHeight, -550)
-			: kind == 'a' ? new Vector3 (0, Ground + 300, -3500) : new Vector3 (0, RunwayTop + AircraftBuilder.RestHeight, -650);
+			: kind == 'a' ? new Vector3 (0, Ground + 300, -1700) : new Vector3 (0, RunwayTop + AircraftBuilder.RestHeight, -650);
 		level.startPosition = Node ("Start", level.transform, start);
 		level.startSpeedInKnts = kind == 'r' ? 80f : kind == 'a' ? 110f : 0f;
 		level.startEngineThrust = kind == 'a' ? 0.5f : 0f;

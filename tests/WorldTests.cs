@@ -211,6 +211,16 @@ public class WorldTests {
 		Assert.False (C.levelEffects[0].activeSelf || C.levelEffects[1].activeSelf);
 		Play.Do ("wait 5");
 		Assert.True (C.levelEffects[0].activeSelf && C.levelEffects[1].activeSelf);
+		// Chapter 1 level 4 holds the thrust to 55 % until 60 knots, which semi-simulation reaches on
+		// the runway with the nose held down; chapter 9 level 2 asks for 300 knots.
+		Fly (1, 4, false, "DifficultyMode=1");
+		Play.Do ("tilt 0 -0.5 -0.8", "click OnCalibrateNowClick", "wait 2", "slider enginePowerSlider 1", "wait 14", "tilt 0 -0.4 -0.86");
+		Assert.Equal (0.55f, C.engineThrust, 2);
+		Play.Do ("wait 8", "tilt 0 -0.65 -0.75", "wait 12");
+		Assert.True (G.levelCompleteScreen.activeSelf);
+		Fly (9, 2, false, "DifficultyMode=1");
+		Play.Do ("tilt 0 -0.5 -0.8", "click OnCalibrateNowClick", "wait 2", "slider enginePowerSlider 1", "wait 15");
+		Assert.True (G.levelCompleteScreen.activeSelf && !C.crashed);
 	}
 
 	[Fact]
