@@ -236,11 +236,12 @@ public static class AircraftBuilder {
 		return s;
 	}
 
-	// The homing missile prefab: a solid box that explodes on contact.
+	// The homing missile prefab: a solid box that explodes on contact. Near the aircraft it is
+	// slower than chapter 14's and turns slowly, so a climb or a turn as it comes in escapes it.
 	static GameObject Missile (Transform parent) {
 		MissileControl m = Add<MissileControl> ("Missile", parent, Vector3.zero);
-		m.movSpeed = 100f;
-		m.rotSpeed = 90f;
+		m.movSpeed = 50f;
+		m.rotSpeed = 20f;
 		m.thisTransform = m.transform;
 		m.thisRigidbody = m.gameObject.AddComponent<Rigidbody> ();
 		m.thisRigidbody.isKinematic = true;

@@ -156,8 +156,8 @@ public class WorldTests {
 			missiles[i].ConfigureMissileParams (target);
 		}
 		Play.Do ("frame");
-		// 300 units a second from 1000 away, 200 at 750, 100 within 500.
-		for (int i = 0; i < 3; i++) Assert.Equal ((3 - i) * 100f * 0.02f, Vector3.Magnitude (from[i] - missiles[i].transform.position), 2);
+		// 150 units a second from 1000 away, 100 at 750, 50 within 500.
+		for (int i = 0; i < 3; i++) Assert.Equal ((3 - i) * 50f * 0.02f, Vector3.Magnitude (from[i] - missiles[i].transform.position), 2);
 		MissileControl far = missiles[0];
 		Play.Do ("wait 9.8");
 		Assert.True (far.thisRenderer.enabled && !far.explosionParticles.activeSelf);
