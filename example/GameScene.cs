@@ -21,21 +21,23 @@ public static class GameScene {
 	// letter a checkpoint: T time, V speed 60 kn, v speed under 20 kn, A above 100 ft, a under
 	// 50 ft, R through a ring, X out of a ring, D near a waypoint, d 500 m from the start, P at
 	// the airport (the seaport on water) under 20 kn, C left to the level script. "!" is a storm.
+	// Also left to the script, with their own message: F over 300 kn, U above 200 ft, B a stop
+	// near the start, W a stop on the water, S one that fires by itself.
 	// Rings and waypoints lie 400 m a checkpoint ahead of the start.
 	public static readonly string[] Levels = {
 		"gTVAR gTVAD gTVAaP gTVdVA rTTv",
-		"wTVAR wTVAD wTVAR wTVAaP wTVAdC",
+		"wTVAR wTVAD wTVAR wTVAaP wTVAdW",
 		"gTVAR gTVC gTVC gTVAX gTVAD",
 		"gTVAR gTVAD gTVAR gTVAR aTP",
-		"gTVAR gTVC gTVAR GTVAR! rTC",
-		"dTVAR dTVAD dTVAR dTVC dTVAR",
-		"wTVAR wTVAR wTVARDRDRDR wTVCC wTVACC",
+		"gTVAR gTVS gTVAR GTVAR! rTC",
+		"dTVAR dTVAD dTVAR dTVB dTVAR",
+		"wTVAR wTVAR wTVARDRDRDR wTVBS wTVASS",
 		"gTVAR gTVC gTVAR gTVAC gTVAC",
-		"gTVAR gTVC gTVAR gTVAX gTVC",
-		"gTVAR gTVAdC gTVC gTVAR GTVAR!",
-		"gTVAR gTVC gTVAR gTVAC gTVACC",
+		"gTVAR gTVF gTVAR gTVAX gTVC",
+		"gTVAR gTVAdU gTVC gTVAR GTVAR!",
+		"gTVAR gTVC gTVAR gTVAC gTVASS",
 		"gTVAR gTVC gTVAR gTVC gTVARDR",
-		"gTVAR gTVAR gTVTCA gTVCTC aTTTC",
+		"gTVAR gTVAR gTVTCA gTVSTC aTTTC",
 		"gTVARDRD gTVARC GTVC rTCT gTVAR"
 	};
 
@@ -267,7 +269,7 @@ public static class GameScene {
 		level.checkPoints = new CheckPoint[chain.Length];
 		Transform target = onWater ? seaport : airport;
 		for (int k = chain.Length - 1; k >= 0; k--) {
-			char type = chain[k];
+			char type = "FUBWS".IndexOf (chain[k]) >= 0 ? 'C' : chain[k];
 			Vector3 ahead = new Vector3 (start.x, ground, start.z + 400f * k);
 			CheckPoint cp = Add<CheckPoint> ("CheckPoint" + k, level.transform, "RXD".IndexOf (type) >= 0 ? ahead : type == 'P' ? target.position : start);
 			cp.thisTransform = cp.transform;
@@ -298,18 +300,23 @@ public static class GameScene {
 		return level;
 	}
 
-	// What the player is told to do next, a localized key (with "_") or plain text.
+	// What the player is told to do next, a localization key.
 	static string Message (char next, bool onWater) {
 		switch (next) {
 		case 'V': return "_CP_TAKEOFF";
-		case 'A': return "Climb to 100 feet";
+		case 'A': return "_CP_CLIMB";
 		case 'R': case 'X': return "_CP_RING";
 		case 'D': return "_CP_TURN";
-		case 'd': return "Fly 500 m away from the start";
-		case 'a': return "Descend below 50 feet";
+		case 'd': return "_CP_AWAY";
+		case 'a': return "_CP_DESCEND";
 		case 'P': return onWater ? "_CP_WATER" : "_CP_LAND";
 		case 'C': return "_CP_STOP";
-		case 'v': return "Brake below 20 knots";
+		case 'v': return "_CP_BRAKE";
+		case 'F': return "_CP_FAST";
+		case 'U': return "_CP_CLIMB200";
+		case 'B': return "_CP_BACK";
+		case 'W': return "_CP_WATERSTOP";
+		case 'S': return "_CP_WAIT";
 		}
 		return "";
 	}

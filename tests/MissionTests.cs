@@ -20,9 +20,9 @@ public class MissionTests {
 		Play.Do ("wait 1.5", "tilt 0 -0.5 -0.8", "click OnCalibrateNowClick", "wait 2");
 	}
 
-	// In semi-simulation: full thrust, lift-off, then the nose pushed down until it hits the runway.
-	static void Dive () {
-		Play.Do ("slider enginePowerSlider 1", "wait 13", "tilt 0 0.8 -0.6");
+	// In semi-simulation: full thrust, lift-off (13 s unless told), then the nose pushed down until it hits the runway.
+	static void Dive (float climb = 13) {
+		Play.Do ("slider enginePowerSlider 1", "wait " + climb, "tilt 0 0.8 -0.6");
 		for (int n = 0; n < 250 && !Craft.crashed; n++) Play.Do ("frame");
 	}
 
@@ -216,14 +216,16 @@ public class MissionTests {
 	[Fact]
 	public void TheFailedScreenOffersOnlyARewindThatPutsTheAircraftBackTenSeconds () {
 		Fly (1, 1, 1);
-		Dive ();
+		Dive (10);
 		Play.Do ("wait 3");
 		Assert.True (Game.levelFailedScreen.activeSelf && !Game.restartButton.activeSelf && !Game.menuButton.activeSelf);
 		Assert.Equal (2, Play.Pref ("RewindCounter"));
 		Assert.Equal ("(8)", Game.rewindLabel2.text);
 		float z = Craft.thisTransform.position.z;
+		Assert.Equal ("Climb to 100 feet", Game.notificationText.text);
 		Play.Do ("click OnRewindClick", "wait 0.6");
 		Assert.False (Craft.crashed);
+		Assert.Equal ("Climb to 100 feet", Game.notificationText.text);
 		Assert.True (z - Craft.thisTransform.position.z > 200);
 		Assert.True (Game.gameHUD.activeSelf && !Game.levelFailedScreen.activeSelf);
 		Assert.Equal (Engine.EngineState.Running, Craft.engines[0].CurrentEngineState);

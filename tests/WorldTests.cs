@@ -219,7 +219,9 @@ public class WorldTests {
 		Play.Do ("wait 8", "tilt 0 -0.65 -0.75", "wait 12");
 		Assert.True (G.levelCompleteScreen.activeSelf);
 		Fly (9, 2, false, "DifficultyMode=1");
-		Play.Do ("tilt 0 -0.5 -0.8", "click OnCalibrateNowClick", "wait 2", "slider enginePowerSlider 1", "wait 15");
+		Play.Do ("tilt 0 -0.5 -0.8", "click OnCalibrateNowClick", "wait 2", "slider enginePowerSlider 1", "wait 8");
+		Assert.Equal ("Fly faster than 300 knots", G.notificationText.text);
+		Play.Do ("wait 7");
 		Assert.True (G.levelCompleteScreen.activeSelf && !C.crashed);
 	}
 
