@@ -1059,7 +1059,7 @@ public class AircraftController : MonoBehaviour {
             {
                 if (mainShadowProjector != null) mainShadowProjector.enabled = false;
             }
-            GameManager.manager.crashSound.Play ();
+            if (GameManager.manager) GameManager.manager.crashSound.Play ();
             if (VibrationManager.HasVibrator() && PlayerPrefs.GetInt("Vibration") == 1)
             {
                 long[] vibrationLength = {100 , 500 , 100};
@@ -1174,7 +1174,7 @@ public class AircraftController : MonoBehaviour {
         thisTransform.rotation = refTransform.rotation;
         // Speed here is in knots and is divided by 1.94385 to get m/s.
         thisRigidbody.velocity = speed * refTransform.forward / 1.94385f;
-        speedInKnts = speed / 1.94385f;
+        speedInKnts = speed;
         this.flapsInput = flapsValue;
         this.engineThrust = engineThrust;
         this.brakeInput = isBraking;

@@ -983,7 +983,8 @@ public class GameManager : MonoBehaviour {
                 currentLevel.checkPoints[currentCheckPoint].checkPointEnabled = true;
                 currentLevel.checkPoints[currentCheckPoint].checkPointTriggered = false;
             }
-            else
+            // A crashed aircraft wins only if the win had started before the crash.
+            else if (levelWin || craftControl == null || !craftControl.crashed)
             {
                 // boolean to initiate some level win actions
                 levelWin = true;
@@ -1542,7 +1543,7 @@ public class GameManager : MonoBehaviour {
     {
 		// Shows a rewarded ad. Progress is saved the same way as a completion, but no medal is
 		// given (the rating stays at least 0), then the game moves on. When ads are disabled it
-		// moves on at once and still shows the ad.
+		// moves on at once and shows no ad.
 		bool interstitialAvailable = HZIncentivizedAd.isAvailable("default");
 		bool noInternet = false;
 		if(interstitialAvailable || noInternet || PluginManager.disableAds)
@@ -1550,6 +1551,7 @@ public class GameManager : MonoBehaviour {
 			if(noInternet || PluginManager.disableAds)
 			{
 				OnContinueClick();
+				return;
 			}
 			HZIncentivizedAd.AdDisplayListener listener = delegate(string adState, string adTag) {
 				//This section is called after incentivized ad is shown
@@ -1607,6 +1609,7 @@ public class GameManager : MonoBehaviour {
 				NGUITools.SetActive(currentScreen, true);
 				currentScreenPanel.alpha = 0;
 				screenFadeFactor = 0;
+				return;
 			}
 			HZIncentivizedAd.AdDisplayListener listener = delegate(string adState, string adTag) {
 				//This section is called after incentivized ad is shown

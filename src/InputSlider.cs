@@ -90,7 +90,7 @@ public class InputSlider : MonoBehaviour {
 							targetPosition = new Vector3 (Mathf.Clamp (targetPosition.x, -swing, swing), sliderHolder.localPosition.y, sliderHolder.localPosition.z);
 						}
 					}
-					else {
+					else if (thisTouchId == Input.touches[i].fingerId) {
 						isTouchingThisSlider 	= false;
 						thisTouchId 			= -100;
 					}

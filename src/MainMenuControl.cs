@@ -227,13 +227,12 @@ public class MainMenuControl : MonoBehaviour
         }
         else
         {
-            // After an authentication attempt the click is repeated, so the leaderboard opens once
-            // sign-in succeeds.
+            // After a successful sign-in the click is repeated, so the leaderboard opens.
             Social.localUser.Authenticate((bool success) =>
             {
                 loggedInToSocial = success;
                 UpdateAchievemnts();
-                LeaderBoardButtonClick();
+                if (success) LeaderBoardButtonClick();
             });
         }
     }
@@ -254,7 +253,7 @@ public class MainMenuControl : MonoBehaviour
             {
                 loggedInToSocial = success;
                 UpdateAchievemnts();
-                AchievementsButtonClick();
+                if (success) AchievementsButtonClick();
             });
         }
     }
@@ -596,6 +595,7 @@ public class MainMenuControl : MonoBehaviour
                 currentPanel.alpha = 0;
                 NGUITools.SetActive(chaptersScreen, true);
                 Application.LoadLevel(chapters[adUnlockChapNum - 1].chapterName);
+                return;
             }
 
             // The unlock is applied only when the ad reports a completed view; a skipped or failed

@@ -173,38 +173,40 @@ public class StagingManager : MonoBehaviour {
 
         if (PlayerPrefs.GetInt("Tweaking") == 1) {
 
+            // A field that holds no number yet (empty, "-" or ".") keeps the value it had.
+            float typed;
             GUI.Label(new Rect(10, 50, 200, 30), "Arcade control factors");
             GUI.Label(new Rect(10, 70, 10, 30), "X");
-            craftControl.arcadeControlFactors.x = float.Parse(GUI.TextField(new Rect(30, 70, 60, 20), craftControl.arcadeControlFactors.x.ToString()));
+            craftControl.arcadeControlFactors.x = float.TryParse(GUI.TextField(new Rect(30, 70, 60, 20), craftControl.arcadeControlFactors.x.ToString()), out typed) ? typed : craftControl.arcadeControlFactors.x;
             GUI.Label(new Rect(100, 70, 10, 30), "Y");
-            craftControl.arcadeControlFactors.y = float.Parse(GUI.TextField(new Rect(120, 70, 60, 20), craftControl.arcadeControlFactors.y.ToString()));
+            craftControl.arcadeControlFactors.y = float.TryParse(GUI.TextField(new Rect(120, 70, 60, 20), craftControl.arcadeControlFactors.y.ToString()), out typed) ? typed : craftControl.arcadeControlFactors.y;
             GUI.Label(new Rect(190, 70, 10, 30), "Z");
-            craftControl.arcadeControlFactors.z = float.Parse(GUI.TextField(new Rect(200, 70, 60, 20), craftControl.arcadeControlFactors.z.ToString()));
+            craftControl.arcadeControlFactors.z = float.TryParse(GUI.TextField(new Rect(200, 70, 60, 20), craftControl.arcadeControlFactors.z.ToString()), out typed) ? typed : craftControl.arcadeControlFactors.z;
             GUI.Label(new Rect(10, 90, 200, 30), "Arcade Max angels");
             GUI.Label(new Rect(10, 110, 10, 30), "X");
-            craftControl.arcadeMaxAngles.x = float.Parse(GUI.TextField(new Rect(30, 110, 30, 20), craftControl.arcadeMaxAngles.x.ToString()));
+            craftControl.arcadeMaxAngles.x = float.TryParse(GUI.TextField(new Rect(30, 110, 30, 20), craftControl.arcadeMaxAngles.x.ToString()), out typed) ? typed : craftControl.arcadeMaxAngles.x;
             GUI.Label(new Rect(130, 110, 10, 30), "Z");
-            craftControl.arcadeMaxAngles.z = float.Parse(GUI.TextField(new Rect(150, 110, 30, 20), craftControl.arcadeMaxAngles.z.ToString()));
+            craftControl.arcadeMaxAngles.z = float.TryParse(GUI.TextField(new Rect(150, 110, 30, 20), craftControl.arcadeMaxAngles.z.ToString()), out typed) ? typed : craftControl.arcadeMaxAngles.z;
             GUI.Label(new Rect(10, 130, 250, 30), "Arcade Max angular velocity");
             GUI.Label(new Rect(10, 150, 10, 30), "X");
-            craftControl.arcadeMaxAngularVelocity.x = float.Parse(GUI.TextField(new Rect(30, 150, 30, 20), craftControl.arcadeMaxAngularVelocity.x.ToString()));
+            craftControl.arcadeMaxAngularVelocity.x = float.TryParse(GUI.TextField(new Rect(30, 150, 30, 20), craftControl.arcadeMaxAngularVelocity.x.ToString()), out typed) ? typed : craftControl.arcadeMaxAngularVelocity.x;
             GUI.Label(new Rect(70, 150, 10, 30), "Y");
-            craftControl.arcadeMaxAngularVelocity.y = float.Parse(GUI.TextField(new Rect(90, 150, 30, 20), craftControl.arcadeMaxAngularVelocity.y.ToString()));
+            craftControl.arcadeMaxAngularVelocity.y = float.TryParse(GUI.TextField(new Rect(90, 150, 30, 20), craftControl.arcadeMaxAngularVelocity.y.ToString()), out typed) ? typed : craftControl.arcadeMaxAngularVelocity.y;
             GUI.Label(new Rect(130, 150, 10, 30), "Z");
-            craftControl.arcadeMaxAngularVelocity.z = float.Parse(GUI.TextField(new Rect(150, 150, 30, 20), craftControl.arcadeMaxAngularVelocity.z.ToString()));
+            craftControl.arcadeMaxAngularVelocity.z = float.TryParse(GUI.TextField(new Rect(150, 150, 30, 20), craftControl.arcadeMaxAngularVelocity.z.ToString()), out typed) ? typed : craftControl.arcadeMaxAngularVelocity.z;
 
             GUI.Label(new Rect(10, 180, 150, 30), "Semi Sim Mode Multiplier");
-            craftControl.semiSimModeMultiplier = float.Parse(GUI.TextField(new Rect(10, 200, 30, 30), craftControl.semiSimModeMultiplier.ToString()));
+            craftControl.semiSimModeMultiplier = float.TryParse(GUI.TextField(new Rect(10, 200, 30, 30), craftControl.semiSimModeMultiplier.ToString()), out typed) ? typed : craftControl.semiSimModeMultiplier;
             GUI.Label(new Rect(10, 230, 180, 30), "Semi Sim Yaw Control Factor");
-            craftControl.semiSimYawControlFactor = float.Parse(GUI.TextField(new Rect(10, 250, 60, 30), craftControl.semiSimYawControlFactor.ToString()));
+            craftControl.semiSimYawControlFactor = float.TryParse(GUI.TextField(new Rect(10, 250, 60, 30), craftControl.semiSimYawControlFactor.ToString()), out typed) ? typed : craftControl.semiSimYawControlFactor;
             GUI.Label(new Rect(10, 280, 220, 30), "Semi Sim Max angular velocity");
-            craftControl.semiSimMaxYawAngVelocity = float.Parse(GUI.TextField(new Rect(10, 300, 30, 30), craftControl.semiSimMaxYawAngVelocity.ToString()));
+            craftControl.semiSimMaxYawAngVelocity = float.TryParse(GUI.TextField(new Rect(10, 300, 30, 30), craftControl.semiSimMaxYawAngVelocity.ToString()), out typed) ? typed : craftControl.semiSimMaxYawAngVelocity;
 
             GUI.Label(new Rect(10, 330, 150, 30), "Tilt sensitivity");
-            craftControl.tiltRollSensitivity = float.Parse(GUI.TextField(new Rect(10, 350, 30, 30), craftControl.tiltRollSensitivity.ToString()));
+            craftControl.tiltRollSensitivity = float.TryParse(GUI.TextField(new Rect(10, 350, 30, 30), craftControl.tiltRollSensitivity.ToString()), out typed) ? typed : craftControl.tiltRollSensitivity;
 
             GUI.Label(new Rect(10, 380, 180, 30), "Pitch Sensitivity");
-            craftControl.tiltPitchSensitivity = float.Parse(GUI.TextField(new Rect(10, 400, 30, 30), craftControl.tiltPitchSensitivity.ToString()));
+            craftControl.tiltPitchSensitivity = float.TryParse(GUI.TextField(new Rect(10, 400, 30, 30), craftControl.tiltPitchSensitivity.ToString()), out typed) ? typed : craftControl.tiltPitchSensitivity;
         }
 
     }

@@ -75,7 +75,21 @@ public class FlightTests {
 		Assert.True (Craft.bankAngle > 5f);
 		Play.Do ("tilt -0.004 0 -1", "wait 4");
 		Assert.True (Craft.bankAngle < -5f && !Craft.crashed);
+		// A second finger on the camera button does not free the thrust slider that the first one drags down.
+		Input.SetTouches (Finger (0, 80, 510, TouchPhase.Began), Finger (1, 1130, 670, TouchPhase.Began));
+		Play.Do ("frame");
+		Input.SetTouches (Finger (0, 80, 100, TouchPhase.Moved), Finger (1, 1130, 670, TouchPhase.Stationary));
+		Play.Do ("frame 8", "untouch");
+		Assert.Equal (0f, Game.enginePowerSlider.GetValue ());
 		Play.NoErrors ();
+	}
+
+	static Touch Finger (int id, float x, float y, TouchPhase phase) {
+		Touch touch = new Touch ();
+		touch.fingerId = id;
+		touch.position = new Vector2 (x, y);
+		touch.phase = phase;
+		return touch;
 	}
 
 	[Fact]

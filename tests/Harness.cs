@@ -19,6 +19,7 @@ public static class Play {
 	public static void Start (string scene, params string[] prefs) {
 		EngineHost.Reset ();
 		MainMenuControl.loggedInToSocial = false;
+		PluginManager.disableAds = false;
 		PrefsFile = Path.Combine (Path.GetTempPath (), "prefs-" + Guid.NewGuid ().ToString ("N") + ".txt");
 		PlayerPrefs.FilePath = PrefsFile;
 		Scenes.RegisterAll ();

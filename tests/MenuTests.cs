@@ -122,6 +122,13 @@ public class MenuTests {
 		Assert.Equal ("Chapter3", Application.loadedLevelName);
 		Assert.Equal (0, Play.Pref ("CH3FreeFlightLocked"));
 		Assert.Equal (3, Play.Pref ("LastLoadedChapter"));
+
+		// With ads off the chapter opens without the ad that is ready.
+		Play.Start ("MainMenu", "ShowedVibrationMessage=1", "LevelProgress=11");
+		PluginManager.disableAds = true;
+		Play.Do ("wait 0.5", "click LevelButtonClick 1 3", "wait 0.5", "click AdYesButtonClick", "frame");
+		Assert.Equal ("Chapter3", Application.loadedLevelName);
+		Assert.False (Play.Logged ("HZIncentivizedAd.show"));
 	}
 
 	[Fact]
@@ -265,6 +272,27 @@ public class MenuTests {
 		Assert.True (Play.Logged ("ShowLeaderboardUI") && Play.Logged ("ShowAchievementsUI"));
 		Play.Do ("click FacebookButtonClick", "click Game2Click");
 		Assert.True (Play.Logged ("OpenURL http://www.facebook.com/") && Play.Logged ("OpenURL market://details?id="));
+
+		// A refused sign-in asks once a click.
+		RefusedSignIn refused = new RefusedSignIn ();
+		Social.Active = refused;
+		Play.Do ("click LeaderBoardButtonClick");
+		refused.Answer ();
+		Play.Do ("click AchievementsButtonClick");
+		refused.Answer ();
+		Assert.Equal (2, refused.asked);
+	}
+
+	// A platform whose sign-in the player cancels: it answers no when the test says.
+	class RefusedSignIn : UnityEngine.SocialPlatforms.ISocialPlatform, UnityEngine.SocialPlatforms.ILocalUser {
+		public int asked;
+		System.Action<bool> callback;
+		public UnityEngine.SocialPlatforms.ILocalUser localUser { get { return this; } }
+		public bool authenticated { get { return false; } }
+		public void Authenticate (System.Action<bool> callback) { asked++; this.callback = callback; }
+		public void Answer () { callback (false); }
+		public void ShowAchievementsUI () { }
+		public void ShowLeaderboardUI () { }
 	}
 
 	[Fact]

@@ -158,6 +158,14 @@ public class MissionTests {
 		Play.Do ("wait 2.5");
 		Assert.True (Game.levelFailedScreen.activeSelf);
 		Play.NoErrors ();
+
+		// 5-2's timed checkpoint firing after the crash does not turn it into a win.
+		Fly (5, 2, 1);
+		Dive (13);
+		Assert.True (Craft.crashed && Game.notificationText.text == "Stand by");
+		Play.Do ("wait 6");
+		Assert.True (Game.levelFailedScreen.activeSelf && !Game.levelCompleteScreen.activeSelf);
+		Assert.Equal (0, Play.Pref ("CH5LV2"));
 	}
 
 	// Dropped flat onto Airport 0's runway (x 0) or the terrain beside it (x -300), on the wheels or
@@ -259,6 +267,13 @@ public class MissionTests {
 		Assert.True (Game.gameHUD.activeSelf);
 		Assert.Equal (4, Play.Pref ("RewindAdCounter"));
 
+		// With ads off the offer adds its rewinds once and shows no ad.
+		Fly (1, 1, 0, "RewindAdCounter=0");
+		PluginManager.disableAds = true;
+		Play.Do ("wait 11", "click OnPauseClick", "wait 0.6", "click OnRewindClick", "wait 0.6", "click AdYesButtonClick", "wait 0.6");
+		Assert.Equal (4, Play.Pref ("RewindAdCounter"));
+		Assert.False (Play.Logged ("HZIncentivizedAd.show"));
+
 		foreach (int[] cl in new[] { new[] { 13, 4 }, new[] { 13, 5 }, new[] { 14, 1 } }) {
 			Fly (cl[0], cl[1], 0);
 			Play.Do ("wait 11", "click OnPauseClick", "wait 0.6", "click OnRewindClick");
@@ -337,5 +352,13 @@ public class MissionTests {
 		Play.Do ("wait 3", "click OnSkipLevelButtonClick");
 		Assert.Equal (4, Play.Pref ("LevelProgress"));
 		Play.NoErrors ();
+
+		// With ads off the skip goes on without an ad.
+		Fly (1, 2, 1);
+		PluginManager.disableAds = true;
+		Dive ();
+		Play.Do ("wait 3", "click OnSkipLevelButtonClick", "wait 1");
+		Assert.Equal (3, Play.Pref ("LastLoadedLevel"));
+		Assert.False (Play.Logged ("HZIncentivizedAd.show"));
 	}
 }

@@ -259,6 +259,10 @@ public class WorldTests {
 		Play.Do ("gui Tweaking Off", "frame", "type 0 2.5", "frame");
 		Assert.Equal (1, Play.Pref ("Tweaking"));
 		Assert.Equal (2.5f, C.arcadeControlFactors.x);
+		// A field that holds no number yet keeps its value, and the fields after it still take theirs.
+		Play.Do ("type 0 -", "type 1 1.5", "frame");
+		Assert.Equal (2.5f, C.arcadeControlFactors.x);
+		Assert.Equal (1.5f, C.arcadeControlFactors.y);
 		Play.Do ("gui Try Runway", "frame", "frame");
 		Assert.Equal (0, Play.Pref ("WaterLanding"));
 		Assert.Equal (4.5f, C.thisTransform.position.y, 0);
