@@ -17,7 +17,7 @@ public static class GameScene {
 	public const float Ground = 5f, RunwayTop = 5.2f;
 
 	// Each chapter's five levels: the start (g runway, G runway at night, r rolling down the
-	// runway at 80 knots, w water, d dirt runway, a in the air 2 km before Airport 0), then one
+	// runway at 80 knots, w water, d dirt runway, a in the air 1.7 km before Airport 0), then one
 	// letter a checkpoint: T time, V speed 60 kn, v speed under 20 kn, A above 100 ft, a under
 	// 50 ft, R through a ring, X out of a ring, D near a waypoint, d 500 m from the start, P at
 	// the airport (the seaport on water) under 20 kn, C left to the level script. "!" is a storm.
