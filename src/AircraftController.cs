@@ -258,7 +258,7 @@ public class AircraftController : MonoBehaviour {
         semiSimRollPID.Kd = semiSimKdPIDValue;
         semiSimPitchPID.Kd = semiSimKdPIDValue;
 
-        baseShadowSize = mainShadowProjector.orthoGraphicSize;
+        baseShadowSize = mainShadowProjector.orthographicSize;
         baseShadowAspectRatio = mainShadowProjector.aspectRatio;
 
         // The stored sensitivity (0..10) scales the inspector value from half to one and a half
@@ -402,7 +402,7 @@ public class AircraftController : MonoBehaviour {
 
             float rightAngle = 1f - Vector3.Angle(mainShadowTransform.rotation * Vector3.right , thisTransform.right) / 180f;
             float forwardAngle = 1f - Vector3.Angle(mainShadowTransform.rotation * Vector3.forward , thisTransform.forward) / 180f;
-            mainShadowProjector.orthoGraphicSize = baseShadowSize * forwardAngle;
+            mainShadowProjector.orthographicSize = baseShadowSize * forwardAngle;
             mainShadowProjector.aspectRatio = baseShadowAspectRatio * rightAngle;
         }
 

@@ -53,7 +53,7 @@ namespace UnityEngine
 
     public class Shader : Object { }
 
-    public class Projector : Behaviour { public float orthoGraphicSize = 10f, aspectRatio = 1f; }
+    public class Projector : Behaviour { public float orthographicSize = 10f, aspectRatio = 1f; }
 
     public class Terrain : Behaviour
     {
