@@ -362,9 +362,9 @@ public class GameManager : MonoBehaviour {
 			// The label is disabled while its key changes and enabled again afterwards, presumably
 			// so the localized text is fetched again with the new key.
 			levelCompleteModeText.enabled = false;
-			if(craftControl.difficultyMode == DifficultyMode.Idealistic)
+			if(craftControl.difficultyMode == DifficultyMode.Arcade)
             {
-				// Easier modes hide the controls they do not simulate. Idealistic hides yaw and
+				// Easier modes hide the controls they do not simulate. Arcade hides yaw and
 				// flaps, SemiSimulation hides flaps only.
 				NGUITools.SetActive(yawSlider.gameObject,false);
 				NGUITools.SetActive(flapsSlider.gameObject,false);
@@ -1026,7 +1026,7 @@ public class GameManager : MonoBehaviour {
 						// Medal level: 1 bronze, 2 silver, 3 gold. The saved rating per chapter
 						// and level only ever rises.
 						int diffType = 0;
-						if(craftControl.difficultyMode == DifficultyMode.Idealistic)
+						if(craftControl.difficultyMode == DifficultyMode.Arcade)
 							diffType = 1;
 						else if( craftControl.difficultyMode == DifficultyMode.SemiSimulation)
 							diffType = 2;
