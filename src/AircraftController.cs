@@ -264,8 +264,8 @@ public class AircraftController : MonoBehaviour {
         // The stored sensitivity (0..10) scales the inspector value from half to one and a half
         // times. Example: 2.5 with setting 5 stays 2.5, setting 0 gives 1.25, setting 10 gives
         // 3.75.
-        tiltPitchSensitivity = Mathf.Lerp(tiltPitchSensitivity * 0.5f , tiltPitchSensitivity * 1.5f , PlayerPrefs.GetInt("PitchSensitivity") * 1f / 10f);
-        tiltRollSensitivity = Mathf.Lerp(tiltRollSensitivity * 0.5f , tiltRollSensitivity * 1.5f , PlayerPrefs.GetInt("RollSensitivity") * 1f / 10f);
+        tiltPitchSensitivity = Mathf.Lerp(tiltPitchSensitivity * 0.5f , tiltPitchSensitivity * 1.5f , PlayerPrefs.GetInt("PitchSensitivity") / 10f);
+        tiltRollSensitivity = Mathf.Lerp(tiltRollSensitivity * 0.5f , tiltRollSensitivity * 1.5f , PlayerPrefs.GetInt("RollSensitivity") / 10f);
 
         if (Application.loadedLevelName != "Game")
         {
@@ -397,7 +397,6 @@ public class AircraftController : MonoBehaviour {
 
         if ((null != shadowsHolder) && shadowsHolder.activeInHierarchy)
         {
-            Vector3 refForwardVector = thisTransform.forward;
             mainShadowTransform.rotation = Quaternion.Euler(0f  , thisTransform.eulerAngles.y , 0f);
 
             float rightAngle = 1f - Vector3.Angle(mainShadowTransform.rotation * Vector3.right , thisTransform.right) / 180f;
@@ -589,15 +588,13 @@ public class AircraftController : MonoBehaviour {
                         // Stick position becomes a target pitch of up to ±90°; the error is
                         // normalised to -1..1 before the PID, whose output replaces the input sent
                         // to the control surfaces.
-                        float semiSimPitchOutput = semiSimPitchPID.GetOutput(pitchError / 90f , fixedUpdateSmoothDeltaTime);
-                        pitchInput = semiSimPitchOutput;
+                        pitchInput = semiSimPitchPID.GetOutput(pitchError / 90f , fixedUpdateSmoothDeltaTime);
                     }
                     Vector3 refRight = Vector3.ProjectOnPlane(thisTransform.right , Vector3.up);
                     float refRoll = -GetAngleBetween(refRight , thisTransform.right , thisTransform.forward);
                     float targetRoll = rollInput * 90f;
                     float rollError = targetRoll - refRoll;
-                    float semiSimRollOutput = semiSimRollPID.GetOutput(rollError / 90f , fixedUpdateSmoothDeltaTime);
-                    rollInput = semiSimRollOutput;
+                    rollInput = semiSimRollPID.GetOutput(rollError / 90f , fixedUpdateSmoothDeltaTime);
                 }
             }
 
@@ -751,7 +748,6 @@ public class AircraftController : MonoBehaviour {
     void OnCollisionEnter(Collision collision)
     {
         int i;
-        float relativeVel = collision.relativeVelocity.magnitude;
         for (i = 0 ; i < collision.contacts.Length && !crashed ; i++)
         {
             GameObject thisCollider = collision.contacts[i].thisCollider.gameObject;
@@ -768,8 +764,7 @@ public class AircraftController : MonoBehaviour {
                 // the matching way.
                 if (otherCollider.transform.root == thisTransform || thisCollider.transform.root != thisTransform)
                 {
-                    GameObject temp;
-                    temp = thisCollider;
+                    GameObject temp = thisCollider;
                     thisCollider = otherCollider;
                     otherCollider = temp;
                     normalRelativeVelocity = -normalRelativeVelocity;
@@ -859,9 +854,8 @@ public class AircraftController : MonoBehaviour {
         return new Quaternion(q.x, q.y, -q.z, -q.w);
     }
 
-    float TreatEulerAngle (float floatAngle)
+    float TreatEulerAngle (float angle)
     {
-        float angle = floatAngle;
         // Wraps any angle into -180..180, e.g. 370 → 10, 270 → -90.
         if (Mathf.Abs(angle) > 360f) angle = Mathf.Sign(angle) * (Mathf.Abs(angle) % 360f);
         if (angle > 180f) angle -= 360f;

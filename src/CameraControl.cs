@@ -34,7 +34,6 @@ public class CameraControl : MonoBehaviour
 					if(Physics.CheckSphere(thisTransform.position,2.5f, cameraLayer.value) || Physics.Raycast(thisTransform.position+Vector3.up*distanceCheck,-Vector3.up,distanceCheck, cameraLayer.value))
 					{
 						Vector3 orig=thisTransform.position+Vector3.up*distanceCheck;
-						Vector3 direction = -Vector3.up;
 						RaycastHit hit;
 
 						if(Physics.SphereCast(orig,2.5f,-Vector3.up,out hit, distanceCheck, cameraLayer.value))

@@ -272,7 +272,7 @@ public class GameManager : MonoBehaviour {
     {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // manager variable is now availble in other scripts, precisely as a static reference to itself.
-        manager = (GameManager)this;
+        manager = this;
 		// The game stays frozen behind the calibration screen until OnCalibrateDoneClick sets
 		// timeScale back to 1.
 		Time.timeScale = 0;
@@ -301,7 +301,7 @@ public class GameManager : MonoBehaviour {
 		flag5 = true;
 
         // The stored volume is an integer from 0 to 10, so a stored 7 gives 0.7.
-        userVolume = ((float)PlayerPrefs.GetInt("SoundVolume") / 10f);
+        userVolume = (PlayerPrefs.GetInt("SoundVolume") / 10f);
 
         // Devices under 800 MB of system memory swap the glass to the mobile shader with a dark
         // grey tint.
@@ -1251,21 +1251,19 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	void UpdateExperience()
 	{
-		float newExp = airTime;
-
 		float expValue = 0f;
 		if(PlayerPrefs.HasKey("FlyingExperience"))
 		{
 			if(float.TryParse(PlayerPrefs.GetString("FlyingExperience"),out expValue))
 			{
-				expValue += newExp;
+				expValue += airTime;
 				PlayerPrefs.SetString("FlyingExperience",string.Format("{0:0.00}",expValue));
 				PlayerPrefs.Save();
 			}
 		}
 		else
 		{
-			expValue += newExp;
+			expValue += airTime;
 			PlayerPrefs.SetString("FlyingExperience",string.Format("{0:0.00}",expValue));
 			PlayerPrefs.Save();
 		}
@@ -2904,7 +2902,7 @@ public class GameManager : MonoBehaviour {
                           (flatRightDir * (2000f))+
                          (flatForwardDir * (1750f)) - 
                          ( Vector3.up * 300);
-                    GameObject fakeMissile = Instantiate(missile,position,Quaternion.LookRotation(-flatRightDir)) as GameObject;
+                    Instantiate(missile,position,Quaternion.LookRotation(-flatRightDir));
                 }
             }
 			else if(levelNum == 3)
@@ -3161,12 +3159,10 @@ public class GameManager : MonoBehaviour {
 	
 	void RecordAnalytics(string analyticsIdentifier, int param1)
 	{
-		string analyticsMessage = analyticsIdentifier; 
-		
 		var parameters = new Dictionary<string, object>();
 		// The level is sent twice: as a quoted string, and as an integer for numeric queries.
 		parameters.Add("Level Number",("'" + param1.ToString() + "'"));
 		parameters.Add("Level_Num_int",param1);
-		UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent (analyticsMessage, parameters);
+		UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent (analyticsIdentifier, parameters);
 	}
 }

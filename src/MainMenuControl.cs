@@ -335,7 +335,7 @@ public class MainMenuControl : MonoBehaviour
         backGroundRenderer.material.SetTextureOffset("_MainTex", backGroundRenderer.material.GetTextureOffset("_MainTex") + new Vector2(backGroundScrollSpeed * Time.unscaledDeltaTime, 0));
         // Stretches the background's x scale by the screen aspect so it covers the width. For
         // example, a y scale of 10 at 1920x1080 gives an x scale of about 17.8.
-        float newscale = backGroundTransform.localScale.y * (Screen.width * 1f) / Screen.height;
+        float newscale = backGroundTransform.localScale.y * Screen.width / Screen.height;
         backGroundTransform.localScale = new Vector3(newscale, backGroundTransform.localScale.y, 0);
 
         //BottomBGWaves
@@ -977,7 +977,7 @@ public class MainMenuControl : MonoBehaviour
         bool languageFound = false;
         for (int i = 0; i < Localization.knownLanguages.Length; i++)
         {
-            if (language.Equals(Localization.knownLanguages[i].ToString()))
+            if (language.Equals(Localization.knownLanguages[i]))
             {
                 Localization.language = Localization.knownLanguages[i];
                 languageFound = true;
@@ -1034,10 +1034,9 @@ public class MainMenuControl : MonoBehaviour
     public void SettingsLanguageButtonClick()
     {
         string lang = Localization.language;
-        lang = lang.ToString();
         for (int i = 0; i < Localization.knownLanguages.Length; i++)
         {
-            if (lang.Equals(Localization.knownLanguages[i].ToString()))
+            if (lang.Equals(Localization.knownLanguages[i]))
             {
                 // Cycles to the next known language, wrapping from the last back to the first.
                 if ((i + 1) >= Localization.knownLanguages.Length)
@@ -1051,7 +1050,7 @@ public class MainMenuControl : MonoBehaviour
             }
         }
 
-        PlayerPrefs.SetString("Language", Localization.language.ToString());
+        PlayerPrefs.SetString("Language", Localization.language);
         PlayerPrefs.Save();
         UpdateLanguageLabel();
     }

@@ -49,8 +49,6 @@ public class MissileControl : MonoBehaviour {
 	}
 
 	void OnCollisionEnter(Collision collision){
-		float collisionVel=collision.relativeVelocity.magnitude;
-
 		// The loop stops after the first explosion, so a hit downs at most one aircraft.
 		for (int i=0;i<collision.contacts.Length&&(!missileCrashed);i++){
 			GameObject colThisGameObject=collision.contacts[i].thisCollider.gameObject.transform.root.gameObject;
