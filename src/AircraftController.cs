@@ -916,19 +916,19 @@ public class AircraftController : MonoBehaviour {
     {
         float landingDoorValue = 0f;
         float exceptionDoorValue = 0f;
-        float landingGearValue2 = 0f;
+        float gearValue = 0f;
 
         if (landingGearType == LandingGearType.TwoStage)
         {
             // Two-stage: doors open over 0..0.5, then gear lowers over 0.5..1.
             landingDoorValue = 2f * Mathf.Clamp (landingGearValue , 0f , 0.5f);
-            landingGearValue2 = 2f * Mathf.Clamp (landingGearValue - 0.5f , 0f , 0.5f);
+            gearValue = 2f * Mathf.Clamp (landingGearValue - 0.5f , 0f , 0.5f);
         }
         else if (landingGearType == LandingGearType.ThreeStage)
         {
             // Three-stage: doors and exception doors open over 0..⅓, gear moves over ⅓..⅔, and the
             // main doors close again over ⅔..1 while exception doors stay open.
-            landingGearValue2 = 3f * Mathf.Clamp (landingGearValue - 1f / 3f , 0f , 1f / 3f);
+            gearValue = 3f * Mathf.Clamp (landingGearValue - 1f / 3f , 0f , 1f / 3f);
 
             exceptionDoorValue = landingDoorValue = 3f * Mathf.Clamp(landingGearValue , 0f , 1f/3f);
             if (landingGearValue < 0.5f) landingDoorValue = 3f * Mathf.Clamp(landingGearValue , 0f , 1f/3f);
@@ -952,8 +952,8 @@ public class AircraftController : MonoBehaviour {
                 if (landingGearTransforms[i])
                 {
                     // Factor 1 gives the start pose from Awake, 0 gives the target pose.
-                    landingGearTransforms[i].localPosition = Vector3.Lerp (targetLandingGearTransforms[i].localPosition , landingGearStartPos[i] , landingGearValue2);
-                    landingGearTransforms[i].localRotation = Quaternion.Lerp (targetLandingGearTransforms[i].localRotation , landingGearStartRot[i] , landingGearValue2);
+                    landingGearTransforms[i].localPosition = Vector3.Lerp (targetLandingGearTransforms[i].localPosition , landingGearStartPos[i] , gearValue);
+                    landingGearTransforms[i].localRotation = Quaternion.Lerp (targetLandingGearTransforms[i].localRotation , landingGearStartRot[i] , gearValue);
                 }
             }
             for (i = 0 ; i < landingGearDoorTransforms.Length ; i++)

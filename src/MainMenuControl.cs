@@ -8,7 +8,7 @@ public class MainMenuControl : MonoBehaviour
     /// awakened menu wins.
     /// </summary>
     public static MainMenuControl control;
-    const string param1 = "_Color";
+    const string colorProperty = "_Color";
     /// <summary>
     /// Static, so it survives scene reloads; Start only activates the Play Games platform and
     /// authenticates while this is still false.
@@ -113,7 +113,7 @@ public class MainMenuControl : MonoBehaviour
         for (i = 0; i < airplaneMaterials.Length; i++)
         {
             // Resets the shared airplane materials to a plain white tint each time the menu opens.
-            airplaneMaterials[i].SetColor(param1, new Color(1, 1, 1));
+            airplaneMaterials[i].SetColor(colorProperty, new Color(1, 1, 1));
         }
 
         //---------------
@@ -328,8 +328,8 @@ public class MainMenuControl : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 velocity = Vector3.zero;
-        Vector3 velocity2 = Vector3.zero;
+        Vector3 chaptersVelocity = Vector3.zero;
+        Vector3 flightCameraVelocity = Vector3.zero;
 
         //BackGroundMove
         backGroundRenderer.material.SetTextureOffset("_MainTex", backGroundRenderer.material.GetTextureOffset("_MainTex") + new Vector2(backGroundScrollSpeed * Time.unscaledDeltaTime, 0));
@@ -344,8 +344,8 @@ public class MainMenuControl : MonoBehaviour
         bottomBGWaves.rightAnchor.Set(1, positionOffset + bottomBgAmp);
 
         //Pointer
-        Vector3 velocity3 = Vector3.zero;
-        pointerTransform.localPosition = Vector3.SmoothDamp(pointerTransform.localPosition, pointerTargetPos, ref velocity3, pointerMovementSpeed);
+        Vector3 pointerVelocity = Vector3.zero;
+        pointerTransform.localPosition = Vector3.SmoothDamp(pointerTransform.localPosition, pointerTargetPos, ref pointerVelocity, pointerMovementSpeed);
 
         //TransPanel
         if (previousPanel != null && previousPanel.alpha > 0)
@@ -359,25 +359,25 @@ public class MainMenuControl : MonoBehaviour
 
         //chapters
         chaptersHolder.localPosition = Vector3.SmoothDamp(chaptersHolder.localPosition, new Vector3(-currentChapter * chapDist, -305f, 0),
-                                      ref velocity, 0.06f);
+                                      ref chaptersVelocity, 0.06f);
 
         //--------------
-        float deviceT = (chaptersHolder.localPosition - new Vector3(-currentChapter * chapDist, -305f, 0)).magnitude / chapDist;
+        float slideOffset = (chaptersHolder.localPosition - new Vector3(-currentChapter * chapDist, -305f, 0)).magnitude / chapDist;
 
         // Fade objects disappear once the strip is more than 0.1 chapters from rest and reappear
         // only within 0.9 to 1, so they are hidden through the middle of a slide.
-        if (deviceT < 0.5f)
+        if (slideOffset < 0.5f)
         {
-            chaptersFadeObjects.alpha = Mathf.InverseLerp(0.1f, 0, deviceT);
+            chaptersFadeObjects.alpha = Mathf.InverseLerp(0.1f, 0, slideOffset);
         }
         else
         {
-            chaptersFadeObjects.alpha = Mathf.InverseLerp(0.9f, 1, deviceT);
+            chaptersFadeObjects.alpha = Mathf.InverseLerp(0.9f, 1, slideOffset);
         }
 
         // The chapter title swaps once, while the strip is mid-slide and the fade objects are
         // hidden, so the change is not visible.
-        if (deviceT > 0.25f && updateChapterText)
+        if (slideOffset > 0.25f && updateChapterText)
         {
             updateChapterText = false;
             chapterText.text = chapters[currentChapter].chapterName;
@@ -416,7 +416,7 @@ public class MainMenuControl : MonoBehaviour
 
         //AirplaneViewer
         flightCameraTransform.position = Vector3.SmoothDamp(flightCameraTransform.position, new Vector3(Mathf.Clamp(currentChapter, 0, 12) * 100, 9.5f, -18f),
-                                                            ref velocity2, 0.05f);
+                                                            ref flightCameraVelocity, 0.05f);
 
         //Quit Screen
         if (Input.GetKeyUp(KeyCode.Escape))
@@ -729,14 +729,14 @@ public class MainMenuControl : MonoBehaviour
         for (i = 0; i < chapters[currentChapter].levels.Length; i++)
         {
             bool levelLocked = true;
-            bool freeFire = true;
+            bool showVideoAdIcon = true;
             int levelStars = 0;
 
             // Chapter 14 (index 13) opens its first level by the same "within progress" rule as
             // later levels and never shows a free-flight lock.
             if (i == 0 && currentChapter == 13)
             {
-                freeFire = false;
+                showVideoAdIcon = false;
 
                 if (i + 1 + (currentChapter * 5) <= lastLevel)
                 {
@@ -757,13 +757,13 @@ public class MainMenuControl : MonoBehaviour
 
                     if (PlayerPrefs.GetInt("CH" + (currentChapter + 1) + "FreeFlightLocked") != 1)
                     {
-                        freeFire = false;
+                        showVideoAdIcon = false;
                     }
                 }
             }
             else
             {
-                freeFire = false;
+                showVideoAdIcon = false;
 
                 if (i + 1 + (currentChapter * 5) <= lastLevel)
                 {
@@ -776,7 +776,7 @@ public class MainMenuControl : MonoBehaviour
             // hidden.
             if (currentChapter >= 14)
             {
-                freeFire = false;
+                showVideoAdIcon = false;
                 levelLocked = true;
                 levelStars = 0;
 
@@ -784,7 +784,7 @@ public class MainMenuControl : MonoBehaviour
             }
 
             // Stars are shown only on unlocked levels that have at least one star.
-            chapters[currentChapter].levels[i].UpdateButtons(levelLocked, !(levelLocked) && levelStars > 0, levelStars, freeFire);
+            chapters[currentChapter].levels[i].UpdateButtons(levelLocked, !(levelLocked) && levelStars > 0, levelStars, showVideoAdIcon);
         }
 
         chapterText.text = chapters[currentChapter].chapterName;

@@ -27,20 +27,20 @@ public class SplashScreen : MonoBehaviour {
             startTime = Time.time;
         }
 
-        float cA = Time.time - startTime;
-        if (cA <= totalSplashTime) {
+        float elapsed = Time.time - startTime;
+        if (elapsed <= totalSplashTime) {
             splash1.enabled = true;
             splash2.enabled = false;
-            splash1.color = Color.Lerp(new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), (cA - showTime) / fadeTime);
-        } else if (cA <= totalSplashTime * 2) {
+            splash1.color = Color.Lerp(new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), (elapsed - showTime) / fadeTime);
+        } else if (elapsed <= totalSplashTime * 2) {
             splash1.enabled = false;
             splash2.enabled = true;
-            cA -= totalSplashTime;
-            splash2.color = Color.Lerp(new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), (cA - showTime) / fadeTime);
+            elapsed -= totalSplashTime;
+            splash2.color = Color.Lerp(new Color(1f, 1f, 1f, 1f), new Color(1f, 1f, 1f, 0f), (elapsed - showTime) / fadeTime);
         } else {
             splash1.enabled = false;
             splash2.enabled = false;
-            if (cA > totalSplashTime * 2f + 0.1f) {
+            if (elapsed > totalSplashTime * 2f + 0.1f) {
                 pluginManager.LoadMenu();
             }
         }

@@ -7,9 +7,9 @@ public class StagingManager : MonoBehaviour {
 
     void Awake() {
 
-        int ta = PlayerPrefs.GetInt("TryAirplane");
+        int tryAirplane = PlayerPrefs.GetInt("TryAirplane");
         for (i = 0; i < Airplanes.Length; i++) {
-            if (ta == i) {
+            if (tryAirplane == i) {
                 TogglePlane(Airplanes[i], true);
                 craftControl = Airplanes[i].GetComponent<AircraftController>();
             } else {
