@@ -165,16 +165,16 @@ public class GameManager : MonoBehaviour {
     bool levelStartCalibration;
 
     /// <summary>
-    /// The two completion flags are one-shots. levelCompleteFlag2 shows the result screen and saves
+    /// The two completion flags are one-shots. levelCompleteScreenFlag shows the result screen and saves
     /// progress once; levelCompleteFlag switches the camera and asks for an ad once.
     /// </summary>
     bool levelCompleteFlag = true;
-    bool levelCompleteFlag2 = true;
+    bool levelCompleteScreenFlag = true;
     /// <summary>
     /// Start at -1 so the first UI refresh always writes the labels.
     /// </summary>
     int previousSpeed = -1, previousAlt = -1;
-    float previousHeading = -1f;
+    float previousDistToTarget = -1f;
     /// <summary>
     /// Infinity means the level has no time limit. Timed levels set a finite value in
     /// LevelCodeStart.
@@ -422,15 +422,15 @@ public class GameManager : MonoBehaviour {
             {
                 // Free-flight weather: 0 to 3 give day (4 in 6), 4 gives clear night, 5 gives a
                 // night storm.
-                int conditionQueue = UnityEngine.Random.Range(0, 6);
-                if(conditionQueue == 5)
+                int weatherRoll = UnityEngine.Random.Range(0, 6);
+                if(weatherRoll == 5)
                 {
 					NGUITools.SetActive(CameraControl.control.rainStormEffect, true);
                     RenderSettings.fogStartDistance = 0;
                     RenderSettings.fogEndDistance = 10000;
                     UpdateDayNight(false);
                 }
-                else if(conditionQueue == 4)
+                else if(weatherRoll == 4)
                 {
                     UpdateDayNight(false);
                 }
@@ -509,13 +509,13 @@ public class GameManager : MonoBehaviour {
             UpdateRewindButton();
 			UpdateCameraToLastIndex();
 
-			float h = craftControl.thisTransform.position.y;
-			Vector3 z = new Vector3(craftControl.thisTransform.position.x,0,craftControl.thisTransform.position.z);
+			float lightHeight = craftControl.thisTransform.position.y;
+			Vector3 groundPoint = new Vector3(craftControl.thisTransform.position.x,0,craftControl.thisTransform.position.z);
 			// Keeps the lights between 2000 and 3001 above the aircraft's ground point. At an
 			// altitude of 500 the lights sit at 2000, at 5000 they sit at 3001.
-			h = Mathf.Clamp(h,2000f,3001f);
-			sunLight.position = z + (Vector3.up * (h));
-            moonLight.position = z + (Vector3.up * (h));
+			lightHeight = Mathf.Clamp(lightHeight,2000f,3001f);
+			sunLight.position = groundPoint + (Vector3.up * (lightHeight));
+            moonLight.position = groundPoint + (Vector3.up * (lightHeight));
             // Applies the default camera (index 0) to the aircraft before the first frame.
             if (craftControl.airCraft.AircraftCameras != null)
             {
@@ -591,20 +591,20 @@ public class GameManager : MonoBehaviour {
         #region Z-Fight runway vs terrain.
         for (int i = 0; i < runways.Length; i++)
         {
-            float j = craftControl.thisTransform.position.y - runways[i].position.y;
+            float heightAbove = craftControl.thisTransform.position.y - runways[i].position.y;
             // The height difference is clamped to 0..3000. A runway 1000 below the aircraft is
             // lifted 65 units, and 3000 below lifts it at most 195. Airport meshes use 0.01 per
             // unit, so at most 30.
-            j = Mathf.Clamp(j, 0f, 3000f);
-            runways[i].localPosition = new Vector3(runways[i].localPosition.x, j * 0.065f, runways[i].localPosition.z);
+            heightAbove = Mathf.Clamp(heightAbove, 0f, 3000f);
+            runways[i].localPosition = new Vector3(runways[i].localPosition.x, heightAbove * 0.065f, runways[i].localPosition.z);
         }
         for (int i = 0; i < airports.Length; i++)
         {
             ToggleAirport(airports[i].airportMesh, (
                 Vector3.SqrMagnitude(airports[i].airportMeshTransform.position - craftControl.thisTransform.position) < 64000000));
-            float j = craftControl.thisTransform.position.y - airports[i].airportMeshTransform.position.y;
-            j = Mathf.Clamp(j, 0f, 3000f);
-            airports[i].airportMeshTransform.localPosition = new Vector3(airports[i].airportMeshTransform.localPosition.x, j * 0.01f, airports[i].airportMeshTransform.localPosition.z);
+            float heightAbove = craftControl.thisTransform.position.y - airports[i].airportMeshTransform.position.y;
+            heightAbove = Mathf.Clamp(heightAbove, 0f, 3000f);
+            airports[i].airportMeshTransform.localPosition = new Vector3(airports[i].airportMeshTransform.localPosition.x, heightAbove * 0.01f, airports[i].airportMeshTransform.localPosition.z);
         }
         for (int i = 0; i < controlTowerRadars.Length; i++)
         {
@@ -632,13 +632,13 @@ public class GameManager : MonoBehaviour {
                 {
                     Vector3 dist = 
                     craftControl.thisTransform.position - airports[i].thisTransform.position;
-                    float d = dist.sqrMagnitude;
+                    float sqrDistance = dist.sqrMagnitude;
                     // The product of the two ramps is 0 at distance 0 and at 5000 or more. At
                     // distance 2500 the product is 1 and the size is 25. The ramps run on squared
                     // distance, so the curve is not symmetric in real distance.
-                    float s = Mathf.Lerp(2f, 25f, Mathf.InverseLerp(0, 2500f * 2500f, d) * Mathf.InverseLerp(5000f * 5000f, 2500f * 2500f, d));
-                    airports[i].runwayLights[j].startSize = s;
-                    airports[i].runwayLights[j].enableEmission = d < 5000f * 5000f;
+                    float lightSize = Mathf.Lerp(2f, 25f, Mathf.InverseLerp(0, 2500f * 2500f, sqrDistance) * Mathf.InverseLerp(5000f * 5000f, 2500f * 2500f, sqrDistance));
+                    airports[i].runwayLights[j].startSize = lightSize;
+                    airports[i].runwayLights[j].enableEmission = sqrDistance < 5000f * 5000f;
                 }
             }
         }
@@ -751,11 +751,11 @@ public class GameManager : MonoBehaviour {
                 airTime += Time.deltaTime;
             }
             FixRunwayZFightAndAirports();
-            float h = craftControl.thisTransform.position.y;
-            Vector3 z = new Vector3(craftControl.thisTransform.position.x, 0, craftControl.thisTransform.position.z);
-            h = Mathf.Clamp(h, 2000f, 3001f);
-            sunLight.position = z + (Vector3.up * (h));
-            moonLight.position = z + (Vector3.up * (h));
+            float lightHeight = craftControl.thisTransform.position.y;
+            Vector3 groundPoint = new Vector3(craftControl.thisTransform.position.x, 0, craftControl.thisTransform.position.z);
+            lightHeight = Mathf.Clamp(lightHeight, 2000f, 3001f);
+            sunLight.position = groundPoint + (Vector3.up * (lightHeight));
+            moonLight.position = groundPoint + (Vector3.up * (lightHeight));
 
             gameTime += Time.deltaTime;
             // Remaining time in whole seconds, clamped to 0..100000, so an infinite failTime shows
@@ -826,10 +826,10 @@ public class GameManager : MonoBehaviour {
                 }
 				// The heading label actually shows the distance to the target in miles, to two
 				// decimals, or "-" when no radar target is shown.
-				if (distToTarget != previousHeading)
+				if (distToTarget != previousDistToTarget)
 				{
 					headingText.text = radarTargetSprite.enabled ? (((Mathf.RoundToInt(distToTarget * 100f))/100f) + string.Empty)  : "-" ;
-					previousHeading = distToTarget;
+					previousDistToTarget = distToTarget;
 				}						
             }
             //rotate compass card as per aircraft current heading
@@ -851,18 +851,18 @@ public class GameManager : MonoBehaviour {
             //false, then the target will stick to the previous one.
             if (radarTargetPosition)
             {
-                Vector3 m = (radarTargetPosition.position - craftControl.thisTransform.position);
+                Vector3 radarOffset = (radarTargetPosition.position - craftControl.thisTransform.position);
                 //y coords are horizontal
-                m = new Vector3(m.x, m.z, 0);
+                radarOffset = new Vector3(radarOffset.x, radarOffset.z, 0);
                 //rotate this dir vector by radarBg rotation so as to appropriately show it on the radar card
-                m = radarBG.localRotation * m;
+                radarOffset = radarBG.localRotation * radarOffset;
                 // With radarScale 10000 a target 500000 units away maps to 50. ClampMagnitude pins
                 // anything past 98 to the rim.
-                m /= radarScale;
+                radarOffset /= radarScale;
                 //clamp the values in a radius of 98 (for a 2d assignment), radar background is 196 units wide
-                m = Vector3.ClampMagnitude(m, 98);
+                radarOffset = Vector3.ClampMagnitude(radarOffset, 98);
 
-                radarTargetTransform.localPosition = m;
+                radarTargetTransform.localPosition = radarOffset;
             }
             //Radar sprites code here
            
@@ -878,22 +878,22 @@ public class GameManager : MonoBehaviour {
                 //        7 - rescue
                 if(radarSprites[i].enabled)
                 {
-                    Vector3 m = (radarSpriteTargets[i].position - craftControl.thisTransform.position);
-                    m = new Vector3(m.x, m.z, 0);
-                    m = radarBG.localRotation * m;
-                    m /= radarScale;
-                    m = Vector3.ClampMagnitude(m, 98);
-                    radarSpriteTransforms[i].localPosition = m;
+                    Vector3 radarOffset = (radarSpriteTargets[i].position - craftControl.thisTransform.position);
+                    radarOffset = new Vector3(radarOffset.x, radarOffset.z, 0);
+                    radarOffset = radarBG.localRotation * radarOffset;
+                    radarOffset /= radarScale;
+                    radarOffset = Vector3.ClampMagnitude(radarOffset, 98);
+                    radarSpriteTransforms[i].localPosition = radarOffset;
                 }
             }
 
             //calibrate screen animation update
             if (calibrateScreen.activeInHierarchy)
             {
-                float f = artificialHorizonSpeed * 10;
-                cSartificialHorizonBG.localRotation = Quaternion.RotateTowards(cSartificialHorizonBG.localRotation, Quaternion.Euler(0, 0, -craftControl.rawRollInput * 90), Time.unscaledDeltaTime * f);
-                cSartificialHorizonBG.localPosition = Vector3.MoveTowards(cSartificialHorizonBG.localPosition, Quaternion.Euler(0, 0, -craftControl.rawRollInput * 90) * Vector3.up * 120 * Mathf.Sign(craftControl.rawPitchInput) * Mathf.InverseLerp(0, 90, Mathf.Abs(craftControl.rawPitchInput * 90)), Time.unscaledDeltaTime * f);
-                cSartificialHorizonScale.localPosition = Vector3.MoveTowards(cSartificialHorizonScale.localPosition, new Vector3(0, 2.9f * craftControl.rawPitchInput * 90, 0), Time.unscaledDeltaTime * f);
+                float previewSpeed = artificialHorizonSpeed * 10;
+                cSartificialHorizonBG.localRotation = Quaternion.RotateTowards(cSartificialHorizonBG.localRotation, Quaternion.Euler(0, 0, -craftControl.rawRollInput * 90), Time.unscaledDeltaTime * previewSpeed);
+                cSartificialHorizonBG.localPosition = Vector3.MoveTowards(cSartificialHorizonBG.localPosition, Quaternion.Euler(0, 0, -craftControl.rawRollInput * 90) * Vector3.up * 120 * Mathf.Sign(craftControl.rawPitchInput) * Mathf.InverseLerp(0, 90, Mathf.Abs(craftControl.rawPitchInput * 90)), Time.unscaledDeltaTime * previewSpeed);
+                cSartificialHorizonScale.localPosition = Vector3.MoveTowards(cSartificialHorizonScale.localPosition, new Vector3(0, 2.9f * craftControl.rawPitchInput * 90, 0), Time.unscaledDeltaTime * previewSpeed);
 
                 // After Calibrate Now, the screen closes by itself once the preview scale is
                 // within about 3.9 units of centre (squared distance 15).
@@ -997,9 +997,9 @@ public class GameManager : MonoBehaviour {
                     {
                         Time.timeScale = Mathf.Clamp01(Time.timeScale - (Time.deltaTime * 0.5f));
                     }
-					if (levelCompleteFlag2)
+					if (levelCompleteScreenFlag)
 					{
-						levelCompleteFlag2 = false;
+						levelCompleteScreenFlag = false;
 						previousScreen = currentScreen;
 						previousScreenPanel = currentScreenPanel;
 						RecordAnalytics("Level Completed", ((chapterNum - 1) * 6) + levelNum);
@@ -1169,17 +1169,17 @@ public class GameManager : MonoBehaviour {
         // fully open.
         if(Time.time < lastNotificationTime + notificationShowInterval)
         {
-            float ls = Mathf.Clamp01((Time.time - lastNotificationTime) * 4.5f);
-            float le = Mathf.Clamp01((4.5f) * Mathf.Clamp01(lastNotificationTime + notificationShowInterval - Time.time));
-            if(ls>0)
+            float openFactor = Mathf.Clamp01((Time.time - lastNotificationTime) * 4.5f);
+            float closeFactor = Mathf.Clamp01((4.5f) * Mathf.Clamp01(lastNotificationTime + notificationShowInterval - Time.time));
+            if(openFactor>0)
             {
-                notificationBG.width = Mathf.RoundToInt(Mathf.Lerp(80, 457, ls));
+                notificationBG.width = Mathf.RoundToInt(Mathf.Lerp(80, 457, openFactor));
             }
-            if(le<1)
+            if(closeFactor<1)
             {
-                notificationBG.width = Mathf.RoundToInt(Mathf.Lerp(80, 457, le));
+                notificationBG.width = Mathf.RoundToInt(Mathf.Lerp(80, 457, closeFactor));
             }
-            if(ls==1&&le==1)
+            if(openFactor==1&&closeFactor==1)
             {
                 notificationText.enabled = true;
             }
@@ -1542,9 +1542,9 @@ public class GameManager : MonoBehaviour {
 		// Shows a rewarded ad. Progress is saved the same way as a completion, but no medal is
 		// given (the rating stays at least 0), then the game moves on. When ads are disabled it
 		// moves on at once and shows no ad.
-		bool interstitialAvailable = HZIncentivizedAd.isAvailable("default");
+		bool rewardedAdAvailable = HZIncentivizedAd.isAvailable("default");
 		bool noInternet = false;
-		if(interstitialAvailable || noInternet || PluginManager.disableAds)
+		if(rewardedAdAvailable || noInternet || PluginManager.disableAds)
 		{
 			if(noInternet || PluginManager.disableAds)
 			{
@@ -1592,9 +1592,9 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void AdYesButtonClick()
     {
-		bool interstitialAvailable = HZIncentivizedAd.isAvailable("default");
+		bool rewardedAdAvailable = HZIncentivizedAd.isAvailable("default");
 		bool noInternet = false;
-		if(interstitialAvailable || noInternet || PluginManager.disableAds)
+		if(rewardedAdAvailable || noInternet || PluginManager.disableAds)
 		{
 			if(noInternet || PluginManager.disableAds)
 			{
@@ -1768,12 +1768,12 @@ public class GameManager : MonoBehaviour {
     {
         // A value of 0 or less means nothing is stored. After a restore it is set to -1, so it is
         // used only once.
-        int i = PlayerPrefs.GetInt("LastCameraIndex");
-        if(i>0)
+        int storedCameraIndex = PlayerPrefs.GetInt("LastCameraIndex");
+        if(storedCameraIndex>0)
         {
             PlayerPrefs.SetInt("LastCameraIndex",-1);
             PlayerPrefs.Save();
-            craftControl.airCraft.UpdateCameraType(i-1);
+            craftControl.airCraft.UpdateCameraType(storedCameraIndex-1);
         }
     }
 
@@ -2378,15 +2378,15 @@ public class GameManager : MonoBehaviour {
                  if(!flag1 && flag2 && Time.time > checkPointStartTime + checkPointWaitTime)
                  {
                      flag2 = false;
-                     ParticleSystem engine1 = craftControl.levelEffects[0].GetComponent<ParticleSystem>();
-                     if (engine1 )
+                     ParticleSystem engineSmoke = craftControl.levelEffects[0].GetComponent<ParticleSystem>();
+                     if (engineSmoke )
                      {
-                         engine1.Stop();
+                         engineSmoke.Stop();
                      }
-                     engine1 = craftControl.levelEffects[1].GetComponent<ParticleSystem>();
-                     if (engine1 )
+                     engineSmoke = craftControl.levelEffects[1].GetComponent<ParticleSystem>();
+                     if (engineSmoke )
                      {
-                         engine1.Stop();
+                         engineSmoke.Stop();
                      }
                  }
             }
@@ -3139,8 +3139,8 @@ public class GameManager : MonoBehaviour {
 				(flatForwardDir * (UnityEngine.Random.Range(1000f,1002f)))+ 
 				(flatRightDir * UnityEngine.Random.Range(-10f,10f))+ 
 				UnityEngine.Random.Range(-5f,5f) * Vector3.up;
-		GameObject fakeMissile = Instantiate(missile,position,Quaternion.identity) as GameObject;
-		MissileControl control = fakeMissile.GetComponent<MissileControl>();
+		GameObject launchedMissile = Instantiate(missile,position,Quaternion.identity) as GameObject;
+		MissileControl control = launchedMissile.GetComponent<MissileControl>();
 		control.ConfigureMissileParams(craftControl.thisTransform);
 	}
 
@@ -3157,12 +3157,12 @@ public class GameManager : MonoBehaviour {
 		return levelWin;
 	}
 	
-	void RecordAnalytics(string analyticsIdentifier, int param1)
+	void RecordAnalytics(string analyticsIdentifier, int levelIndex)
 	{
 		var parameters = new Dictionary<string, object>();
 		// The level is sent twice: as a quoted string, and as an integer for numeric queries.
-		parameters.Add("Level Number",("'" + param1.ToString() + "'"));
-		parameters.Add("Level_Num_int",param1);
+		parameters.Add("Level Number",("'" + levelIndex.ToString() + "'"));
+		parameters.Add("Level_Num_int",levelIndex);
 		UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent (analyticsIdentifier, parameters);
 	}
 }
