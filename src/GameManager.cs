@@ -516,10 +516,10 @@ public class GameManager : MonoBehaviour {
 			lightHeight = Mathf.Clamp(lightHeight,2000f,3001f);
 			sunLight.position = groundPoint + (Vector3.up * (lightHeight));
             moonLight.position = groundPoint + (Vector3.up * (lightHeight));
-            // Applies the default camera (index 0) to the aircraft before the first frame.
+            // Applies the default chase camera to the aircraft before the first frame.
             if (craftControl.airCraft.AircraftCameras != null)
             {
-                craftControl.airCraft.UpdateCameraType(0);
+                craftControl.airCraft.UpdateCameraType(AircraftController.CameraType.chase);
             }
 		}
 	}
@@ -729,9 +729,9 @@ public class GameManager : MonoBehaviour {
                 // in UpdateCameraToLastIndex.
                 PlayerPrefs.SetInt("LastCameraIndex", craftControl.airCraft.GetCameraType() + 1);
                 PlayerPrefs.Save();
-                // Camera index 3 is used while the failed screen is up. UpdateCameraToLastIndex
+                // The overview camera is used while the failed screen is up. UpdateCameraToLastIndex
                 // restores the stored camera after a rewind or in the next scene.
-                craftControl.airCraft.UpdateCameraType(3);
+                craftControl.airCraft.UpdateCameraType(AircraftController.CameraType.overview);
 				// The ad is offered only for crashes, not for scripted failures.
 				if (PluginManager.manager && !levelFailed)
                 {
@@ -1135,7 +1135,7 @@ public class GameManager : MonoBehaviour {
                     levelCompleteFlag = false;
                     PlayerPrefs.SetInt("LastCameraIndex", craftControl.airCraft.GetCameraType() + 1);
                     PlayerPrefs.Save();
-                    craftControl.airCraft.UpdateCameraType(3);
+                    craftControl.airCraft.UpdateCameraType(AircraftController.CameraType.overview);
 
 					if(PluginManager.manager)
 					{
