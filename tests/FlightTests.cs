@@ -31,7 +31,6 @@ public class FlightTests {
 		return (part.localPosition - target.localPosition).magnitude / (built - target.localPosition).magnitude;
 	}
 
-	// Job 11.
 	[Fact]
 	public void LevelStartArmsTheFirstCheckpointPlacesTheAircraftAndWaitsOnCalibrationWithTimeStopped () {
 		Load (5, 4, 0);
@@ -57,7 +56,6 @@ public class FlightTests {
 		Play.NoErrors ();
 	}
 
-	// Job 12.
 	[Theory]
 	[InlineData (0)]
 	[InlineData (1)]
@@ -109,7 +107,6 @@ public class FlightTests {
 		Play.NoErrors ();
 	}
 
-	// Job 13.
 	[Fact]
 	public void GearTogglesOnlyOffTheGroundAndTheBrakesStopTheRoll () {
 		Fly (1, 5, 0);
@@ -134,7 +131,6 @@ public class FlightTests {
 		Play.NoErrors ();
 	}
 
-	// Job 14.
 	[Fact]
 	public void CameraButtonStepsThroughTheAircraftsCamerasWithTheCockpitCulling () {
 		Fly (1, 1);

@@ -8,7 +8,6 @@ public class MenuTests {
 
 	static MainMenuControl Menu { get { return MainMenuControl.control; } }
 
-	// Job 1.
 	[Fact]
 	public void SplashShowsBothImagesInTurnThenLoadsTheMenuKeepingPluginManager () {
 		Play.Start ("Splash");
@@ -27,7 +26,6 @@ public class MenuTests {
 		Play.NoErrors ();
 	}
 
-	// Job 2.
 	[Fact]
 	public void FirstStartWritesTheDefaultsAndASecondStartKeepsWhatWasSaved () {
 		Play.Start ("Splash");
@@ -56,7 +54,6 @@ public class MenuTests {
 		Play.NoErrors ();
 	}
 
-	// Job 3.
 	[Fact]
 	public void CarouselOpensOnTheProgressChapterAndArrowsAndSwipesMoveItWithinBothEnds () {
 		Play.Start ("MainMenu", "ShowedVibrationMessage=1", "LevelProgress=13", "CH3LV2=2");
@@ -78,7 +75,6 @@ public class MenuTests {
 		Play.NoErrors ();
 	}
 
-	// Job 4.
 	[Fact]
 	public void AnOpenLevelSavesItsPlaceAndLoadsItsChapter () {
 		Play.Start ("MainMenu", "ShowedVibrationMessage=1", "LevelProgress=7");
@@ -114,7 +110,6 @@ public class MenuTests {
 		Assert.Equal (6, Play.Pref ("LastLoadedLevel"));
 	}
 
-	// Job 5.
 	[Fact]
 	public void AWatchedAdUnlocksAndLoadsTheChapter () {
 		Play.Start ("MainMenu", "ShowedVibrationMessage=1", "LevelProgress=11");
@@ -143,7 +138,6 @@ public class MenuTests {
 		Assert.Equal ("Chapter2", Menu.chapterText.text);
 	}
 
-	// Job 6.
 	[Fact]
 	public void TheChosenModeIsMarkedAndTheNextFlightRunsInIt () {
 		Play.Start ("MainMenu", "ShowedVibrationMessage=1");
@@ -172,7 +166,6 @@ public class MenuTests {
 		Assert.Equal (key, game.levelCompleteModeText.key);
 	}
 
-	// Job 7.
 	[Fact]
 	public void SettingsLoadSaveAsTenthsAndApplyInTheGame () {
 		Play.Start ("MainMenu", "ShowedVibrationMessage=1");
@@ -221,7 +214,6 @@ public class MenuTests {
 		Assert.Equal (1, Play.Pref ("ShowedVibrationMessage"));
 	}
 
-	// Job 8.
 	[Fact]
 	public void BuyingIsAnsweredUnpaidAndOnlyAnOwnedPurchaseUnlocksTheFullGame () {
 		Play.Start ("MainMenu", "ShowedVibrationMessage=1", "LevelProgress=3");
@@ -261,7 +253,6 @@ public class MenuTests {
 		Play.NoErrors ();
 	}
 
-	// Job 9.
 	[Fact]
 	public void SignInReportsGoldChaptersAndOpensTheBoards () {
 		Play.Start ("MainMenu", "ShowedVibrationMessage=1", "CH2LV1=3", "CH2LV2=3", "CH2LV3=3", "CH2LV4=3", "CH2LV5=3", "CH1LV1=3");
@@ -311,7 +302,6 @@ public class MenuTests {
 		Assert.True (Play.Logged ("Quit"));
 	}
 
-	// Job 10.
 	[Fact]
 	public void TheChapterSceneSetsItsBackgroundByAspectAndKeepsTheAircraftIntoTheGame () {
 		Play.Start ("MainMenu", "ShowedVibrationMessage=1");

@@ -46,7 +46,6 @@ public class MissionTests {
 		return int.Parse (ms[0]) * 60 + int.Parse (ms[1]);
 	}
 
-	// Job 15.
 	[Fact]
 	public void TheCheckPointsLeadThroughTheLevelToItsMedalAndContinueLoadsTheNextLevel () {
 		Fly (1, 1, 0);
@@ -144,7 +143,6 @@ public class MissionTests {
 		}
 	}
 
-	// Job 16.
 	[Fact]
 	public void ADiveIntoTheRunwayCrashesTheAircraftAndTheFailedScreenFollows () {
 		Fly (1, 1, 1, "Vibration=1");
@@ -220,7 +218,6 @@ public class MissionTests {
 		Assert.Equal ("MainMenu", Application.loadedLevelName);
 	}
 
-	// Job 17.
 	[Fact]
 	public void TheFailedScreenOffersOnlyARewindThatPutsTheAircraftBackTenSeconds () {
 		Fly (1, 1, 1);
@@ -281,7 +278,6 @@ public class MissionTests {
 		}
 	}
 
-	// Job 18.
 	[Fact]
 	public void PauseResumeRestartAndMenuByButtonsEscapeAndTheApplicationPause () {
 		Fly (1, 1, 0);
@@ -326,7 +322,6 @@ public class MissionTests {
 		Assert.Equal ("MainMenu", Application.loadedLevelName);
 	}
 
-	// Job 19.
 	[Fact]
 	public void SkippingAFailedLevelByAWatchedAdSavesProgressWithoutAMedalAndLoadsTheNextLevel () {
 		Fly (1, 2, 1);

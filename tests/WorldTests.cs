@@ -29,7 +29,6 @@ public class WorldTests {
 		Play.Do ("frame");
 	}
 
-	// Job 20.
 	[Fact]
 	public void FreeFlightStartsOnARandomRunwayUnderRandomWeatherWithTheAirportsOnTheRadar () {
 		Fly (1, 6, false);
@@ -58,7 +57,6 @@ public class WorldTests {
 		Assert.False (C.crashed);
 	}
 
-	// Job 21.
 	[Fact]
 	public void SeaplaneFloatsSpraysAndSteersWithTheWaterRudderWhileTheWaterFollows () {
 		Fly (2, 1, true, "DifficultyMode=2");
@@ -121,7 +119,6 @@ public class WorldTests {
 		Assert.True (C.crashed);
 	}
 
-	// Job 22.
 	[Fact]
 	public void AMissileLevelLaunchesAMissileThatSteersToTheAircraftAndDownsIt () {
 		Fly (14, 1, true);
@@ -237,7 +234,6 @@ public class WorldTests {
 		Assert.Equal (0, Play.Pref ("ShowGameComplete"));
 	}
 
-	// Job 23.
 	[Fact]
 	public void StagingBenchButtonsSwitchAircraftStartModeAndTweaksReloadingTheScene () {
 		Play.Start ("Staging");
@@ -269,7 +265,6 @@ public class WorldTests {
 		Play.NoErrors ();
 	}
 
-	// Job 24.
 	[Fact]
 	public void SceneryRotorsUfoTiltGliderTerrainAndAnalyticsRunInTheGame () {
 		Fly (1, 1, false, "TerrainQuality=4");
