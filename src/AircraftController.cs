@@ -196,7 +196,7 @@ public class AircraftController : MonoBehaviour {
     private float baseShadowAspectRatio;
     private float previousSpeedInKnts;
     private float lastRewindTime;
-    private Engine[] tempEngines;
+    private Engine[] startEngines;
 
     public struct FlightData
     {
@@ -279,7 +279,7 @@ public class AircraftController : MonoBehaviour {
 
         if (PlayerPrefs.GetInt("Shadows") == 0) Destroy(shadowsHolder);
 
-        tempEngines = engines;
+        startEngines = engines;
 
         takeUserInput = true;
     }
@@ -714,12 +714,12 @@ public class AircraftController : MonoBehaviour {
 
         if (difficultyMode == DifficultyMode.SemiSimulation && !crashed && speedInKnts > 20f && yawInput != 0f)
         {
-            float arcadeFactor = Mathf.InverseLerp (takingOffSpeedInKnts * 0.75f , takingOffSpeedInKnts * 2f , localForwardSpeedInKnts);
+            float yawFactor = Mathf.InverseLerp (takingOffSpeedInKnts * 0.75f , takingOffSpeedInKnts * 2f , localForwardSpeedInKnts);
 
             Vector3 localAngularVelocity = thisTransform.InverseTransformDirection(thisRigidbody.angularVelocity);
             // The Time.deltaTime / 0.02 factor scales the yaw step to a 50 Hz physics rate; at
             // that rate it is 1.
-            localAngularVelocity += Vector3.up * yawInput * arcadeFactor * semiSimYawControlFactor * Time.deltaTime / 0.02f;
+            localAngularVelocity += Vector3.up * yawInput * yawFactor * semiSimYawControlFactor * Time.deltaTime / 0.02f;
             thisRigidbody.angularVelocity = thisTransform.TransformDirection(localAngularVelocity);
 
             Vector3 localUpVelocity = Vector3.Project(thisRigidbody.velocity , thisTransform.up);
@@ -732,12 +732,11 @@ public class AircraftController : MonoBehaviour {
         }
         if (bouyancyPoint && isFloating)
         {
-            // On water the rudder's yaw force peaks at a quarter of take-off speed... rising from
-            // zero at standstill and falling back to zero at take-off speed; at half take-off
-            // speed both factors give 1·0... product is zero at 0 and at take-off speed.
-            float arcadeFactor = Mathf.InverseLerp (0f , takingOffSpeedInKnts / 2f , localForwardSpeedInKnts) * Mathf.InverseLerp (takingOffSpeedInKnts , takingOffSpeedInKnts / 2f , localForwardSpeedInKnts);
+            // On water the rudder's yaw force rises from zero at standstill to full at half take-off
+            // speed, where both factors give 1, and falls back to zero at take-off speed.
+            float rudderFactor = Mathf.InverseLerp (0f , takingOffSpeedInKnts / 2f , localForwardSpeedInKnts) * Mathf.InverseLerp (takingOffSpeedInKnts , takingOffSpeedInKnts / 2f , localForwardSpeedInKnts);
             thisRigidbody.angularDrag = 5f;
-            bouyancyPoint.ApplyWaterYawForce (-arcadeFactor * yawInput);
+            bouyancyPoint.ApplyWaterYawForce (-rudderFactor * yawInput);
         }
         else if (difficultyMode != DifficultyMode.Arcade)
         {
@@ -1009,7 +1008,7 @@ public class AircraftController : MonoBehaviour {
 
     public void ResetEngines ()
     {
-        engines = tempEngines;
+        engines = startEngines;
     }
 
     public void ResetWheelBrakes ()

@@ -135,7 +135,7 @@ public class MainMenuControl : MonoBehaviour
         float aspect = ((Screen.width * 1.0f) / (Screen.height * 1.0f));
         // Level buttons spread wider on wider screens. At 4:3 (aspect 1.3333) the spacing is 164;
         // at 16:9 (aspect 1.7778) it is 164 + 134.998 * 0.4444, about 224.
-        float distBwChaps = 164 + 134.99832f * (aspect - 1.333333f);
+        float levelButtonSpacing = 164 + 134.99832f * (aspect - 1.333333f);
 
         for (i = 0; i < chapters.Length; i++)
         {
@@ -146,19 +146,19 @@ public class MainMenuControl : MonoBehaviour
                 {
                     // Six buttons are centred on zero at half-step offsets: -2.5, -1.5, -0.5, 0.5,
                     // 1.5 and 2.5 spacings.
-                    chapters[i].levels[0].thisTransform.localPosition = -Vector3.right * 2.5f * distBwChaps;
-                    chapters[i].levels[1].thisTransform.localPosition = -Vector3.right * 1.5f * distBwChaps;
-                    chapters[i].levels[2].thisTransform.localPosition = -Vector3.right * 0.5f * distBwChaps;
-                    chapters[i].levels[3].thisTransform.localPosition = Vector3.right * 0.5f * distBwChaps;
-                    chapters[i].levels[4].thisTransform.localPosition = Vector3.right * 1.5f * distBwChaps;
-                    chapters[i].levels[5].thisTransform.localPosition = Vector3.right * 2.5f * distBwChaps;
+                    chapters[i].levels[0].thisTransform.localPosition = -Vector3.right * 2.5f * levelButtonSpacing;
+                    chapters[i].levels[1].thisTransform.localPosition = -Vector3.right * 1.5f * levelButtonSpacing;
+                    chapters[i].levels[2].thisTransform.localPosition = -Vector3.right * 0.5f * levelButtonSpacing;
+                    chapters[i].levels[3].thisTransform.localPosition = Vector3.right * 0.5f * levelButtonSpacing;
+                    chapters[i].levels[4].thisTransform.localPosition = Vector3.right * 1.5f * levelButtonSpacing;
+                    chapters[i].levels[5].thisTransform.localPosition = Vector3.right * 2.5f * levelButtonSpacing;
                 }
                 else if (chapters[i].levels.Length == 5)
                 {
-                    chapters[i].levels[0].thisTransform.localPosition = -Vector3.right * 2 * distBwChaps;
-                    chapters[i].levels[1].thisTransform.localPosition = -Vector3.right * 1 * distBwChaps;
-                    chapters[i].levels[3].thisTransform.localPosition = Vector3.right * 1 * distBwChaps;
-                    chapters[i].levels[4].thisTransform.localPosition = Vector3.right * 2 * distBwChaps;
+                    chapters[i].levels[0].thisTransform.localPosition = -Vector3.right * 2 * levelButtonSpacing;
+                    chapters[i].levels[1].thisTransform.localPosition = -Vector3.right * 1 * levelButtonSpacing;
+                    chapters[i].levels[3].thisTransform.localPosition = Vector3.right * 1 * levelButtonSpacing;
+                    chapters[i].levels[4].thisTransform.localPosition = Vector3.right * 2 * levelButtonSpacing;
                 }
             }
         }
