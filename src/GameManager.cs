@@ -165,8 +165,8 @@ public class GameManager : MonoBehaviour {
     bool levelStartCalibration;
 
     /// <summary>
-    /// The two completion flags are one-shots. levelCompleteScreenFlag shows the result screen and saves
-    /// progress once; levelCompleteFlag switches the camera and asks for an ad once.
+    /// The two completion flags are one-shots. levelCompleteScreenFlag shows the result screen and
+    /// saves progress once; levelCompleteFlag switches the camera and asks for an ad once.
     /// </summary>
     bool levelCompleteFlag = true;
     bool levelCompleteScreenFlag = true;
